@@ -1,0 +1,8 @@
+namespace PrinoTia.Model.Enums
+{
+    public enum PrinoTiaTypeEnum
+    {
+        Default,
+        MelvaLio,
+    }
+}

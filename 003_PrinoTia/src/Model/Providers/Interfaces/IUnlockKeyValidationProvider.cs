@@ -1,0 +1,7 @@
+namespace PrinoTia.Model.Providers.Interfaces
+{
+    public interface IUnlockKeyValidationProvider
+    {
+        bool ValidateUnlockKey(string name, string key);
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using PrinoTia.Model.Providers.Interfaces;
+
+namespace PrinoTia.Model.Providers
+{
+    public class RegistrationTimeProvider : IRegistrationTimeProvider
+    {
+        public DateTime Now() => DateTime.Now;
+        public DateTime UtcNow() => DateTime.UtcNow;
+    }
+}

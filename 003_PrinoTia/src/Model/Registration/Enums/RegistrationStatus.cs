@@ -1,0 +1,9 @@
+namespace PrinoTia.Model.Registration.Enums
+{
+    public enum RegistrationStatus
+    {
+        Registered,
+        WaitingForActivation,
+        Unregistered
+    }
+}

@@ -1,0 +1,9 @@
+namespace PrinoTia.Model.Registration.Remote.Enums
+{
+    public enum VersionDifferenceEnums
+    {
+        None,
+        DifferentMajorVersion,
+        DifferentMinorVersion
+    }
+}

@@ -1,0 +1,10 @@
+namespace PrinoTia.ViewModel.Enums
+{
+    public enum ActivationCancelledReason
+    {
+        None,
+        ChangeEmailAddress,
+        ResendEmail,
+        Error
+    }
+}

@@ -1,0 +1,8 @@
+namespace PrinoTia
+{
+	public enum ViewModelEventEnum
+	{
+		Added,
+		Removed,
+	}
+}

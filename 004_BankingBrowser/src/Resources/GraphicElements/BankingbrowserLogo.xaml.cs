@@ -1,0 +1,55 @@
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+
+namespace BankingBrowser.Resources.GraphicElements
+{
+    /// <summary>
+    /// Interaction logic for BankingbrowserLogo.xaml
+    /// </summary>
+    public partial class BankingbrowserLogo : UserControl
+    {
+        public BankingbrowserLogo()
+        {
+            // Pfill1 to Pfill3 exist only after this call, so Color must not be set earlier.
+            InitializeComponent();
+        }
+
+        #region Color
+
+        [Browsable(true), Category("Common")]
+        public Brush Color
+        {
+            get { return (Brush)GetValue(ColorProperty); }
+            // The three path fills are copied only when this setter runs; SetValue calls or
+            // bindings on ColorProperty skip this code.
+            set
+            {
+                SetValue(ColorProperty, value);
+                Pfill1.Fill = value;
+                Pfill2.Fill = value;
+                Pfill3.Fill = value;
+            }
+        }
+
+        public static DependencyProperty ColorProperty = DependencyProperty.Register("Color", typeof(Brush), typeof(BankingbrowserLogo), new UIPropertyMetadata(null));
+        #endregion
+
+        #region Mouse Over Color
+
+        /// <summary>
+        /// This class only stores the value and never applies it to a path.
+        /// </summary>
+        [Browsable(true), Category("Common")]
+        public Brush MouseOverColor
+        {
+            get { return (Brush)GetValue(MouseOverColorProperty); }
+            set { SetValue(MouseOverColorProperty, value); }
+        }
+
+        public static DependencyProperty MouseOverColorProperty = DependencyProperty.Register("MouseOverColor", typeof(Brush), typeof(BankingbrowserLogo), new UIPropertyMetadata(null));
+        #endregion
+    }
+}

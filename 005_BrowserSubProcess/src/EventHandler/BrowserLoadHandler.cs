@@ -1,0 +1,133 @@
+using System;
+using CefSharp;
+using CefSharp.WinForms;
+using System.Threading;
+using System.Diagnostics;
+
+namespace BrowserSubProcess.EventHandler
+{
+    /// <summary>
+    /// Loading-state listener; with connection timeouts enabled, a watcher thread turns a load that
+    /// stays busy too long into a synthetic ConnectionFailed error.
+    /// </summary>
+    class BrowserLoadHandler : ILoadHandler
+    {
+        private bool IsBusy = false;
+        Stopwatch _exitStopWatch;
+
+        public BrowserLoadHandler()
+        {
+
+        }
+
+        public void OnFrameLoadEnd(IWebBrowser browserControl, FrameLoadEndEventArgs frameLoadEndArgs)
+        {
+            
+        }
+
+        public void OnFrameLoadStart(IWebBrowser browserControl, FrameLoadStartEventArgs frameLoadStartArgs)
+        {
+            
+        }
+
+        public void OnLoadError(IWebBrowser browserControl, LoadErrorEventArgs e)
+        {
+            // Aborted and NetworkChanged loads only clear the loading indicator; no error page is
+            // shown for them.
+            if (e.ErrorCode == CefErrorCode.Aborted || e.ErrorCode == CefErrorCode.NetworkChanged)
+            {
+                InterCommunication.getInstance().sendLoadingState(false,BrowserWrapperHandling.getId(browserControl));
+
+                return;
+            }
+            // Only main-frame failures replace the page; subframe errors are ignored.
+            if (e.Frame.IsMain)
+                Global.createErrorPage(browserControl, BrowserWrapperHandling.getLastUrl(browserControl), LanguageHelper.g("noconnectionTitle"), LanguageHelper.g("noconnectionDescription"));
+
+
+        }
+
+        public void OnLoadingStateChange(IWebBrowser browserControl, LoadingStateChangedEventArgs loadingStateChangedArgs)
+        {
+
+            // Every loading-state change is forwarded, both start and stop, tagged with the
+            // browser id.
+            InterCommunication.getInstance().sendLoadingState(browserControl.IsLoading, BrowserWrapperHandling.getId(browserControl));
+
+                
+            if (Global.useConnectionTimeout)
+            {
+                // Each state change starts a new thread; IsBusy and the shared stopwatch let only
+                // one watcher wait at a time, and later ones return at once.
+                Thread newThread = new Thread(() =>
+                {
+                    if (browserControl.IsLoading)
+                    {
+                        if (IsBusy)
+                        {
+                            return;
+                        }
+                        IsBusy = true;
+
+                        if (_exitStopWatch == null)
+                        {
+                            _exitStopWatch = new Stopwatch();
+                        }
+                        if (!_exitStopWatch.IsRunning)
+                        {
+                            _exitStopWatch.Start();
+                        }
+
+                        // Busy-waits in 1 ms steps until the timeout elapses or a stop event
+                        // resets the stopwatch; e.g. a 30 second timeout polls about 30000 times.
+                        while (_exitStopWatch.IsRunning && _exitStopWatch.Elapsed < TimeSpan.FromSeconds(Global.connectionTimeoutInSeconds))
+                        {
+                            Thread.Sleep(1);
+                        }
+
+
+                        // Still running means no stop event came in time, so the load is treated
+                        // as failed.
+                        if (_exitStopWatch.IsRunning)
+                        {
+                            try
+                            {
+                                if ((browserControl != null) && browserControl.IsBrowserInitialized)
+                                {
+                                    // A synthetic ConnectionFailed error is routed through
+                                    // OnLoadError so the timeout shows the same no-connection
+                                    // page.
+                                    LoadErrorEventArgs f = new LoadErrorEventArgs(browserControl.GetBrowser(), browserControl.GetFocusedFrame(), CefErrorCode.ConnectionFailed, "No connection could be established", browserControl.Address);
+                                    OnLoadError(browserControl, f);
+                                }
+                            }
+                            catch (Exception)
+                            {
+                            }
+                            finally
+                            {
+                                // The stopwatch is dropped so the next load starts a fresh one.
+                                _exitStopWatch.Reset();
+                                _exitStopWatch = null;
+                            }
+                        }
+                        IsBusy = false;
+                        return;
+                    }
+                    // A not-loading event stops a pending watcher by resetting its stopwatch,
+                    // which ends its wait loop.
+                    if (_exitStopWatch != null)
+                    {
+                        if (_exitStopWatch.IsRunning)
+                        {
+                            _exitStopWatch.Reset();
+                        }
+                        IsBusy = false;
+                    }
+                });
+                newThread.Start();
+            }
+        }
+
+    }
+}

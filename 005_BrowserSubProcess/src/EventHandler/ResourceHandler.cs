@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Net;
+using CefSharp;
+using CefSharp.Callback;
+
+namespace BrowserSubProcess.EventHandler
+{
+    /// <summary>
+    /// Response from an in-memory stream; with stream unset it reports zero length and no data.
+    /// </summary>
+    class ResourceHandler : IResourceHandler, IDisposable
+    {
+        static readonly IDictionary<string, string> ResourceDictionary;
+        public Stream Stream { get; set; }
+        public int StatusCode { get; set; }
+        public string StatusText { get; set; }
+        public string MimeType { get; set; }
+        public NameValueCollection Headers { get; private set; }
+
+        static ResourceHandler()
+        {
+            ResourceDictionary = new Dictionary<string, string>();
+        }
+
+        void IResourceHandler.Cancel()
+        {
+
+        }
+
+        void IResourceHandler.GetResponseHeaders(IResponse response, out long responseLength, out string redirectUrl)
+        {
+            // stream is never assigned here, so the length is 0 and Read returns false at once.
+            responseLength = stream == null ? 0 : stream.Length;
+            redirectUrl = null;
+
+            response.StatusCode = (int)HttpStatusCode.OK;
+            response.StatusText = "OK";
+            response.MimeType = mimeType;
+        }
+
+        public bool Open(IRequest request, out bool handleRequest, ICallback callback)
+        {
+            handleRequest = true;
+            return true;
+        }
+
+        public bool ProcessRequest(IRequest request, ICallback callback)
+        {
+            var uri = new Uri(request.Url);
+            var file = uri.AbsolutePath;
+            return false;
+        }
+
+        private string mimeType;
+        private MemoryStream stream;
+
+        public bool Read(Stream dataOut, out int bytesRead, IResourceReadCallback callback)
+        {
+            if (stream == null)
+            {
+                bytesRead = 0;
+                return false;
+            }
+
+            // The buffer matches dataOut's capacity; the whole buffer is written even when fewer
+            // bytes were read.
+            var buffer = new byte[dataOut.Length];
+            bytesRead = stream.Read(buffer, 0, buffer.Length);
+            dataOut.Write(buffer, 0, buffer.Length);
+
+            return bytesRead > 0;
+        }
+
+        public bool ReadResponse(Stream dataOut, out int bytesRead, ICallback callback)
+        {
+            callback.Dispose();
+
+            if (stream == null)
+            {
+                bytesRead = 0;
+                return false;
+            }
+           
+            var buffer = new byte[dataOut.Length];
+            bytesRead = stream.Read(buffer, 0, buffer.Length);
+            dataOut.Write(buffer, 0, buffer.Length);
+
+            return bytesRead > 0;
+        }
+
+        public bool Skip(long bytesToSkip, out long bytesSkipped, IResourceSkipCallback callback)
+        {
+            // Reports every requested byte as skipped without advancing the stream.
+            bytesSkipped = bytesToSkip;
+            return true;
+        }
+
+        public Stream GetResponse(IResponse response, out long responseLength, out string redirectUrl)
+        {
+            redirectUrl = null;
+            // -1 means unknown length; only a MemoryStream gives an exact one.
+            responseLength = -1;
+
+            response.MimeType = MimeType;
+            response.StatusCode = StatusCode;
+            response.StatusText = StatusText;
+            response.Headers = Headers;
+
+            if (Stream is MemoryStream memStream)
+                responseLength = memStream.Length;
+
+            return Stream;
+        }
+
+        public void Dispose()
+        {
+
+        }
+    }
+}
