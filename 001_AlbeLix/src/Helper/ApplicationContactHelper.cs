@@ -16,7 +16,8 @@ namespace AlbeLix.Helper
         {
             AboutUs,
             Registration,
-            Settings
+            Settings,
+            Support
         }
 
         /// <summary>

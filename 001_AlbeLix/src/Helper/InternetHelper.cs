@@ -110,7 +110,7 @@ public class InternetHelper
             try
             {
                 // Try to open on win 11 with edge
-                if (WindowsVersionHelper.Version >= WindowsVersion.Windows11)
+                if (WindowsVersionHelper.Version >= WindowsVersion.Win11)
                 {
                     System.Diagnostics.Process.Start("microsoft-edge:" + website);
                 }

@@ -10,8 +10,6 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 
 namespace AlbeLix.ViewModels {
-  public delegate List<string> OnValidation(string propertyName, object value);
-
   /// <summary>
   /// Base ViewModel class
   /// </summary>

@@ -74,6 +74,8 @@ namespace LanleTor.CommunicationHandling
             setblankbrowser,
             newtabwithwpfnotification,
 			print,
+            SETTINGSCHANGED,
+            activate_serveroptions,
         }
     }
 }

@@ -210,7 +210,7 @@ namespace LanleTor.SecureHandling
             if (value == null)
                 return null;
             else
-                return Marshal.PtrToStringAuto(Marshal.SecureStringToBSTR(value));
+                return Marshal.PtrToStringBSTR(Marshal.SecureStringToBSTR(value));
         }
 
         public static bool CompareSecureStrings(SecureString ss1, SecureString ss2)

@@ -169,7 +169,7 @@ namespace BrowserSubProcess.SecureHandling
             IntPtr bstr = Marshal.SecureStringToBSTR(value);
             try
             {
-                return Marshal.PtrToStringAuto(bstr);
+                return Marshal.PtrToStringBSTR(bstr);
             }
             finally
             {

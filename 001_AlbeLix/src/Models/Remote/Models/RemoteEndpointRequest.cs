@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace PrinoTia.Model.Registration.Remote.Models
+namespace AlbeLix.Models.Remote.Models
 {
 	/// <summary>
 	/// Describes one call: a route relative to the endpoint, optional form values and the access

@@ -1,0 +1,10 @@
+namespace AlbeLix.Converter
+{
+    public enum MultiBoolToVisibilityOption
+    {
+        VisibleWhenOneTrue,
+        VisibleWhenOneFalse,
+        VisibleWhenAllFalse,
+        VisibleWhenAllTrue
+    }
+}
