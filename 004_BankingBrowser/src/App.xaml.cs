@@ -11,8 +11,6 @@ using AlbeLix.Factories;
 using AlbeLix.Helper;
 using AlbeLix.Models;
 using AbDefault;
-using AbDefault.Communication;
-using AbDefault.Helper;
 using AbDefault.Model.TipScreen;
 using BankingBrowser.Helper;
 using BankingBrowser.Helper.Downloads;
@@ -249,7 +247,7 @@ namespace BankingBrowser {
 							Thread.Sleep(2000);
 							InterCommunication.GetInstance()
 								.SendMessage(InterCommunication.ChannelFORMS,
-									EventHandlingObject.EventType.RequestWindowHandle);
+									EventHandlingObject.EventType.getFormsHandle);
 							if (i > 30) {
 								// The message box is raised from a separate thread, so this
 								// polling thread is not blocked while the dialog is built.

@@ -148,22 +148,22 @@ namespace BrowserSubProcess
                     switch (type)
                     {
 
-                        case EventHandlingObject.EventType.SERIALIZEDSETTINGS:
+                        case EventHandlingObject.EventType.initdata:
                             ReloadAppSettings(result);
                             WebBrowserWrapper dummyWrapper = new WebBrowserWrapper("about:blank", WebBrowserWrapper.BrowserType.web, "dummywrapper");
                             BrowserWrapperHandling.addBrowser("dummywrapper", dummyWrapper, true);
                             break;
-                        case EventHandlingObject.EventType.SIZEWASCHANGED:
+                        case EventHandlingObject.EventType.refreshSizeTime:
                             this.sizeWasChanged = DateTime.Now;
                             break;
-                        case EventHandlingObject.EventType.NEW_BANKING_MODE:
+                        case EventHandlingObject.EventType.setBankingMode:
                             Global.bankingmode = (bool)result.keyValues["bankingmode"];
                             break;
                         //white list handling
-                        case EventHandlingObject.EventType.NEW_WHITE_LIST_TO_REPLACE:
+                        case EventHandlingObject.EventType.resetWhiteList:
                             WhitelistGlobal.ResetWhiteList();
                             break;
-                        case EventHandlingObject.EventType.NEW_WHITE_LIST_ITEM:
+                        case EventHandlingObject.EventType.whitelist:
                             var list = result.keyValues["whitelist"] as System.Collections.IEnumerable;
                             if (list != null)
                             {
@@ -197,7 +197,7 @@ namespace BrowserSubProcess
                             }
                             break;
 
-                        case EventHandlingObject.EventType.SETCOORDINATES:
+                        case EventHandlingObject.EventType.setcoordinates:
 
                             Program.mainForm.Invoke(new Action(() =>
                         {
@@ -231,7 +231,7 @@ namespace BrowserSubProcess
                         }));
 
                             break;
-                        case EventHandlingObject.EventType.SETVISABILITY:
+                        case EventHandlingObject.EventType.visibility:
 
                             lock (concurrentLock)
                             {
@@ -252,7 +252,7 @@ namespace BrowserSubProcess
                                 }
                             }
                             break;
-                        case EventHandlingObject.EventType.ADDTAB:
+                        case EventHandlingObject.EventType.newtab:
 
                             lock (concurrentLock)
                             {
@@ -267,7 +267,7 @@ namespace BrowserSubProcess
                             }
                             break;
 
-                        case EventHandlingObject.EventType.SELECTTAB:
+                        case EventHandlingObject.EventType.settab:
                             lock (concurrentLock)
                             {
                                 string tabid = result.keyValues["tabid"].ToString();
@@ -275,13 +275,13 @@ namespace BrowserSubProcess
                             }
                             break;
 
-                        case EventHandlingObject.EventType.BRINGTOFRONT:
+                        case EventHandlingObject.EventType.bringtofront:
                             lock (concurrentLock)
                             {
                                 bringtToFront();
                             }
                             break;
-                        case EventHandlingObject.EventType.PRINT:
+                        case EventHandlingObject.EventType.print:
                             lock (concurrentLock)
                             {
                                 WebBrowserWrapper browser = BrowserWrapperHandling.getSelectedBrowser();
@@ -292,7 +292,7 @@ namespace BrowserSubProcess
                             }
                             break;
 
-                        case EventHandlingObject.EventType.BACK:
+                        case EventHandlingObject.EventType.back:
                             lock (concurrentLock)
                             {
                                 try
@@ -306,7 +306,7 @@ namespace BrowserSubProcess
                             }
                             break;
 
-                        case EventHandlingObject.EventType.FORWARD:
+                        case EventHandlingObject.EventType.forward:
                             lock (concurrentLock)
                             {
                                 try
@@ -320,7 +320,7 @@ namespace BrowserSubProcess
                             }
                             break;
 
-                        case EventHandlingObject.EventType.STOP:
+                        case EventHandlingObject.EventType.stop:
                             lock (concurrentLock)
                             {
                                 try
@@ -333,7 +333,7 @@ namespace BrowserSubProcess
                                 }
                             }
                             break;
-                        case EventHandlingObject.EventType.RELOAD:
+                        case EventHandlingObject.EventType.reload:
                             lock (concurrentLock)
                             {
                                 try
@@ -347,7 +347,7 @@ namespace BrowserSubProcess
                             }
                             break;
 
-                        case EventHandlingObject.EventType.LOADURL:
+                        case EventHandlingObject.EventType.load:
                             lock (concurrentLock)
                             {
                                 if (BrowserWrapperHandling.getSelectedBrowser() != null)
@@ -363,7 +363,7 @@ namespace BrowserSubProcess
                             }
                             break;
 
-                        case EventHandlingObject.EventType.SETSECUREDOWNLOAD:
+                        case EventHandlingObject.EventType.downloadinfo:
                             lock (concurrentLock)
                             {
                                 SecureDownload sd = JsonConvert.DeserializeObject<SecureDownload>(result.keyValues["secureDownload"].ToString());
@@ -371,7 +371,7 @@ namespace BrowserSubProcess
                             }
                             break;
 
-                        case EventHandlingObject.EventType.CLOSE_APP:
+                        case EventHandlingObject.EventType.closeProgram:
                             lock (concurrentLock)
                             {
                                 this.running = false;
@@ -392,7 +392,7 @@ namespace BrowserSubProcess
                             this.Dispose();
                             break;
 
-                        case EventHandlingObject.EventType.CLOSETAB:
+                        case EventHandlingObject.EventType.closetab:
                             lock (concurrentLock)
                             {
                                 string tabId = result.keyValues["tabid"].ToString();
@@ -401,7 +401,7 @@ namespace BrowserSubProcess
                             }
                             break;
 
-                        case EventHandlingObject.EventType.SET_PROXY:
+                        case EventHandlingObject.EventType.setProxy:
                             if (!result.keyValues.ContainsKey("proxyurl"))
                             {
                                 continue;
@@ -409,10 +409,10 @@ namespace BrowserSubProcess
                             setProxy(result);
                             break;
 
-                        case EventHandlingObject.EventType.REMOVE_PROXY:
+                        case EventHandlingObject.EventType.removeProxy:
                             removeProxy();
                             break;
-                        case EventHandlingObject.EventType.SENDHANDLE:
+                        case EventHandlingObject.EventType.getFormsHandle:
                             Program.mainForm.Invoke(new Action(() =>
                             {
                                 String handle = null;
@@ -426,12 +426,12 @@ namespace BrowserSubProcess
 
                                 if (handle != null)
                                 {
-                                    SendMessage(InterCommunication.ChannelWPF, EventHandlingObject.EventType.SENDHANDLE, "handle", handle);
+                                    SendMessage(InterCommunication.ChannelWPF, EventHandlingObject.EventType.getFormsHandle, "handle", handle);
                                 }
                             }));
                             break;
 
-                        case EventHandlingObject.EventType.ENABLETOPMOST:
+                        case EventHandlingObject.EventType.enableTopMost:
                             Program.mainForm.Invoke(new Action(() =>
                             {
                                 if (enableTopMost != null)
@@ -441,7 +441,7 @@ namespace BrowserSubProcess
                             }));
                             break;
 
-                        case EventHandlingObject.EventType.DISABLETOPMOST:
+                        case EventHandlingObject.EventType.disableTopMost:
                             Program.mainForm.Invoke(new Action(() =>
                             {
                                 if (disableTopMost != null)
@@ -450,13 +450,13 @@ namespace BrowserSubProcess
                                 }
                             }));
                             break;
-                        case EventHandlingObject.EventType.UNPINTAB:
+                        case EventHandlingObject.EventType.setblankbrowser:
                             Program.mainForm.Invoke(new Action(() =>
                             {
                                 Program.mainForm.removePancelControl();
                             }));
                             break;
-                        case EventHandlingObject.EventType.ADDTABANDSELECT:
+                        case EventHandlingObject.EventType.newtabwithwpfnotification:
                             lock (concurrentLock)
                             {
                                 WebBrowserWrapper.BrowserType enumType = WebBrowserWrapper.BrowserType.web;
@@ -496,7 +496,7 @@ namespace BrowserSubProcess
         {
             WhitelistGlobal.ResetWhiteList();
 
-            SecureContainer.setUserAndMasterPassword((string)obj.keyValues["masterpassword"], (string)obj.keyValues["userpassword"]);
+            SecureContainer.setUserAndMasterPassword((string)obj.keyValues["userpassword"], (string)obj.keyValues["masterpassword"]);
 
 
             if ((string)obj.keyValues["proxyUsername"] != null && (string)obj.keyValues["proxyPassword"] != null)
@@ -576,26 +576,26 @@ namespace BrowserSubProcess
         private void BrowserDownloadHandler_DownloadDeleted(object sender, object e)
         {
             SecureDownload sd = (SecureDownload)e;
-            getInstance().sendDownloadStates(sd, EventHandlingObject.EventType.UPDSECUREDOWNLOAD);
+            getInstance().sendDownloadStates(sd, EventHandlingObject.EventType.downloaddeleted);
         }
 
         private void BrowserDownloadHandler_DownloadAdded(object sender, object e)
         {
             SecureDownload sd = (SecureDownload)e;
-            getInstance().sendDownloadStates(sd, EventHandlingObject.EventType.ADDSECUREDOWNLOAD);
+            getInstance().sendDownloadStates(sd, EventHandlingObject.EventType.downloadadded);
         }
 
         private void BrowserDownloadHandler_Alarm(object sender, object e)
         {
             SecureDownload sd = (SecureDownload)e;
-            getInstance().sendDownloadStates(sd, EventHandlingObject.EventType.ALARM);
+            getInstance().sendDownloadStates(sd, EventHandlingObject.EventType.downloadalaram);
         }
 
         public ChromiumWebBrowser createTabAndSendItToWPF(string url, WebBrowserWrapper.BrowserType type, bool selected, ChromiumWebBrowser browserToUse = null)
         {
             string id = Helper.GetBase64(Helper.Sha512(DateTime.Now.Ticks.ToString()));
-            ChromiumWebBrowser browser = getInstance().addTab(url, WebBrowserWrapper.BrowserType.web, id, true, browserToUse);
-            getInstance().sendAddTab(id, url, true, type);
+            ChromiumWebBrowser browser = getInstance().addTab(url, type, id, selected, browserToUse);
+            getInstance().sendAddTab(id, url, selected, type);
             return browser;
         }
 
@@ -638,7 +638,7 @@ namespace BrowserSubProcess
             {
                 EventHandlingObject eho;
 
-                eho = new EventHandlingObject(EventHandlingObject.EventType.CLOSETAB);
+                eho = new EventHandlingObject(EventHandlingObject.EventType.closetab);
                 eho.keyValues.Add("tabId", tabId);
 
 
@@ -804,7 +804,7 @@ namespace BrowserSubProcess
         {
             if (this.initialized && this.running)
             {
-                EventHandlingObject eho = new EventHandlingObject(EventHandlingObject.EventType.BROWSERSETWHITELISTANDFAV);
+                EventHandlingObject eho = new EventHandlingObject(EventHandlingObject.EventType.whiteListAndFavorite);
                 eho.keyValues.Add("domain", domain);
                 eho.keyValues.Add("url", url);
                 eho.keyValues.Add("title", title);
@@ -819,7 +819,7 @@ namespace BrowserSubProcess
         {
             if (this.initialized && this.running)
             {
-                EventHandlingObject eho = new EventHandlingObject(EventHandlingObject.EventType.ADDRESSURLCHANGED);
+                EventHandlingObject eho = new EventHandlingObject(EventHandlingObject.EventType.addressUrlChanged);
                 eho.keyValues.Add("address", getEncodedString(address));
                 eho.keyValues.Add("time", sleeptime);
                 eho.keyValues.Add("id", getEncodedString(id));
@@ -833,7 +833,7 @@ namespace BrowserSubProcess
         {
             if (this.initialized && this.running)
             {
-                EventHandlingObject eho = new EventHandlingObject(EventHandlingObject.EventType.LOADINGCHANGED);
+                EventHandlingObject eho = new EventHandlingObject(EventHandlingObject.EventType.loadingstate);
                 eho.keyValues.Add("loadingState", loadingState);
                 eho.keyValues.Add("id", getEncodedString(id));
                 SendMessage(ChannelWPF, eho);
@@ -849,7 +849,7 @@ namespace BrowserSubProcess
         {
             if (this.initialized && this.running)
             {
-                EventHandlingObject eho = new EventHandlingObject(EventHandlingObject.EventType.TITLECHANGED);
+                EventHandlingObject eho = new EventHandlingObject(EventHandlingObject.EventType.tabTextChanged);
                 eho.keyValues.Add("title", getEncodedString(title));
                 eho.keyValues.Add("time", sleeptime);
                 eho.keyValues.Add("id", getEncodedString(id));
@@ -861,7 +861,7 @@ namespace BrowserSubProcess
         {
             if (this.initialized && this.running)
             {
-                EventHandlingObject eho = new EventHandlingObject(EventHandlingObject.EventType.MESSAGEBOX);
+                EventHandlingObject eho = new EventHandlingObject(EventHandlingObject.EventType.messageBox);
                 eho.keyValues.Add("titletag", getEncodedString(titleTag));
                 eho.keyValues.Add("texttag", getEncodedString(textTag));
 
@@ -886,7 +886,7 @@ namespace BrowserSubProcess
         {
             if (this.initialized && this.running)
             {
-                EventHandlingObject eho2 = new EventHandlingObject(EventHandlingObject.EventType.SETFULLSCREEN);
+                EventHandlingObject eho2 = new EventHandlingObject(EventHandlingObject.EventType.setFullScreen);
                 eho2.keyValues.Add("fullscreen", fullscreen);
                 getInstance().SendMessage(ChannelWPF, eho2);
             }
@@ -896,7 +896,7 @@ namespace BrowserSubProcess
         {
             if (this.initialized && this.running)
             {
-                EventHandlingObject eho2 = new EventHandlingObject(EventHandlingObject.EventType.ADDTAB);
+                EventHandlingObject eho2 = new EventHandlingObject(EventHandlingObject.EventType.newtab);
                 eho2.keyValues.Add("id", getEncodedString(id));
                 eho2.keyValues.Add("url", getEncodedString(linkUrl));
                 eho2.keyValues.Add("type", type.ToString());
@@ -909,7 +909,7 @@ namespace BrowserSubProcess
         {
             if (this.initialized && this.running)
             {
-                EventHandlingObject eho = new EventHandlingObject(EventHandlingObject.EventType.SETCOORDINATES);
+                EventHandlingObject eho = new EventHandlingObject(EventHandlingObject.EventType.setcoordinates);
                 eho.keyValues.Add("w", width);
                 eho.keyValues.Add("h", height);
                 getInstance().SendMessage(ChannelWPF, eho);
@@ -918,13 +918,13 @@ namespace BrowserSubProcess
 
         public void sendBringToFront()
         {
-            EventHandlingObject eho = new EventHandlingObject(EventHandlingObject.EventType.BRINGTOFRONT);
+            EventHandlingObject eho = new EventHandlingObject(EventHandlingObject.EventType.bringtofront);
             getInstance().SendMessage(ChannelWPF, eho);
         }
 
         public void sendBringToBack()
         {
-            EventHandlingObject eho = new EventHandlingObject(EventHandlingObject.EventType.BRINGTOBACK);
+            EventHandlingObject eho = new EventHandlingObject(EventHandlingObject.EventType.bringtoback);
             getInstance().SendMessage(ChannelWPF, eho);
         }
     }

@@ -35,6 +35,7 @@ namespace BankingBrowser.Model {
             if(App.Settings != null) {
                 App.Settings.useCustomizedDownloadLocation = true;
             }
+            settingsChanged();
         }
 
         private void usecustomdownload_Unchecked(object sender, RoutedEventArgs e) {
@@ -42,6 +43,7 @@ namespace BankingBrowser.Model {
             if(App.Settings != null) {
                 App.Settings.useCustomizedDownloadLocation = false;
             }
+            settingsChanged();
         }
 
         /// <summary>
@@ -84,6 +86,7 @@ namespace BankingBrowser.Model {
                 if(App.Settings != null) {
                     App.Settings.defaultDownloadLocation = folderDialog.SelectedPath;
                 }
+                settingsChanged();
             }
         }
 
@@ -97,6 +100,7 @@ namespace BankingBrowser.Model {
             // This reads App.Settings outside the null check above, so it throws when App.Settings
             // is null.
             defaultDownloadLocation.Text = App.Settings.defaultDownloadLocation;
+            settingsChanged();
         }
 
         /// <summary>
@@ -108,12 +112,24 @@ namespace BankingBrowser.Model {
             if(App.Settings != null) {
                 App.Settings.alwaysAskForDownloadLocation = true;
             }
+            settingsChanged();
         }
 
         private void alwaysaskforlocation_Unchecked(object sender, RoutedEventArgs e) {
             checkuncheck();
             if(App.Settings != null) {
                 App.Settings.alwaysAskForDownloadLocation = false;
+            }
+            settingsChanged();
+        }
+
+        /// <summary>
+        /// Saves the settings and hands them to BrowserSubProcess.
+        /// </summary>
+        private void settingsChanged() {
+            if(App.Settings != null) {
+                App.SaveSettings();
+                BankingBrowser.Helper.InterCommunication.GetInstance().SendSettingsChanged();
             }
         }
     }

@@ -4,6 +4,7 @@ using System.Linq;
 using BrowserSubProcess.SecureHandling;
 using System.Xml.Serialization;
 using System.Security.Cryptography;
+using Rijndael = BrowserSubProcess.SecureHandling.Rijndael;
 using System.Threading;
 using System.Security.Authentication;
 using System.Xml.Linq;

@@ -10,7 +10,6 @@ using LanleTor.Downloads;
 using System.IO;
 using System.Threading.Tasks;
 using CefSharp.ResponseFilter;
-using LanleTor.Model;
 using Newtonsoft.Json;
 using System.Threading;
 using System.Windows.Forms;

@@ -69,12 +69,12 @@ namespace BrowserSubProcess.EventHandler
         {
             try
             {
-                // Extension and data:text URLs skip the banking checks and load normally.
+                // Extension, data:text and about:blank URLs skip the banking checks and load normally.
                 if (request.Url.ToLower().StartsWith("chrome-extension"))
                 {
                     return false;
                 }
-                if (request.Url.StartsWith("data:text"))
+                if (request.Url.StartsWith("data:text") || request.Url.Equals("about:blank"))
                 {
                     return false;
                 }

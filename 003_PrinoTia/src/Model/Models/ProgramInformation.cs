@@ -10,18 +10,24 @@ namespace PrinoTia.Model.Models
    public class ProgramInformation
     {
         [JsonProperty]
+        [System.Text.Json.Serialization.JsonInclude]
         public int AppId { get; private set; }
         [JsonProperty]
+        [System.Text.Json.Serialization.JsonInclude]
         public string AppName { get; private set; }
         [JsonProperty]
+        [System.Text.Json.Serialization.JsonInclude]
         public double Version { get; private set; }
         [JsonProperty]
+        [System.Text.Json.Serialization.JsonInclude]
         public string PromoTag { get; private set; }
 
         /// <summary>
-        /// Used by Json.NET to deserialize; the private setters are filled through JsonProperty.
+        /// Used by Json.NET and System.Text.Json to deserialize; the private setters are filled
+        /// through JsonProperty and JsonInclude.
         /// </summary>
         [JsonConstructor]
+        [System.Text.Json.Serialization.JsonConstructor]
         private ProgramInformation()
         {
             

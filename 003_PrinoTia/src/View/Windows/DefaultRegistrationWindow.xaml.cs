@@ -1,5 +1,6 @@
 using PrinoTia.ViewModel.Interfaces;
 using System.Windows;
+using System.Windows.Controls;
 
 namespace PrinoTia.View.Windows
 {
@@ -10,6 +11,7 @@ namespace PrinoTia.View.Windows
     {
         private IRegistrationWindowViewModel _registrationWindowViewModel;
         private IRegistrationViewModel _registrationViewModel;
+        private IRegistrationWindowViewModel _viewModel;
 
         /// <summary>
         /// The window's DataContext and close hook come from the container, so Compose must have

@@ -6,8 +6,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using LanleTor;
 using LanleTor.Helper;
-using LanleTor.Proxy;
-using LanleTor.NetworkHandling;
 using LanleTor.BaseObjects;
 using BankingBrowser.View.Controls.MenuBars;
 using BankingBrowser.ViewModel.ViewModels;
@@ -15,7 +13,7 @@ using BankingBrowser.View.Windows;
 using BankingBrowser.Helper;
 using LanleTor.Favorites;
 using System.Windows.Media.Animation;
-using LanleTor.CommunicationHandling.EventHandlingObject;
+using LanleTor.CommunicationHandling;
 using BankingBrowser.View.Controls.CloasableTab;
 
 namespace BankingBrowser.View.Controls
@@ -254,19 +252,19 @@ namespace BankingBrowser.View.Controls
         private void browser_stop_loading_Click(object sender, RoutedEventArgs e)
         {
             hideMenus(menutype.none);
-            BankingBrowser.Helper.InterCommunication.GetInstance().SendMessage(BankingBrowser.Helper.InterCommunication.ChannelFORMS, EventHandlingObject.EventType.STOP_LOADING);
+            BankingBrowser.Helper.InterCommunication.GetInstance().SendMessage(BankingBrowser.Helper.InterCommunication.ChannelFORMS, EventHandlingObject.EventType.stop);
         }
 
         private void browser_forward_Click(object sender, RoutedEventArgs e)
         {
             hideMenus(menutype.none);
-            BankingBrowser.Helper.InterCommunication.GetInstance().SendMessage(BankingBrowser.Helper.InterCommunication.ChannelFORMS, EventHandlingObject.EventType.GOFORWARD);
+            BankingBrowser.Helper.InterCommunication.GetInstance().SendMessage(BankingBrowser.Helper.InterCommunication.ChannelFORMS, EventHandlingObject.EventType.forward);
         }
 
         private void browser_back_Click(object sender, RoutedEventArgs e)
         {
             hideMenus(menutype.none);
-            BankingBrowser.Helper.InterCommunication.GetInstance().SendMessage(BankingBrowser.Helper.InterCommunication.ChannelFORMS, EventHandlingObject.EventType.GOBACKWARD);
+            BankingBrowser.Helper.InterCommunication.GetInstance().SendMessage(BankingBrowser.Helper.InterCommunication.ChannelFORMS, EventHandlingObject.EventType.back);
         }
 
         public static void hideMenus(menutype except)
@@ -408,7 +406,7 @@ namespace BankingBrowser.View.Controls
                 downloadsMenuBar.Top = MainWindow.thisInstance.Top + BaseGlobal.topAdditionWPF;
                 // Topmost keeps the overview above the main window while it is open.
                 downloadsMenuBar.Topmost = true;
-                downloadsMenuBar.refreshDownloadList();
+                downloadsMenuBar.refreshDownloadList(null, 0);
 
                 downloadsMenuBar.Visibility = Visibility.Visible;
 

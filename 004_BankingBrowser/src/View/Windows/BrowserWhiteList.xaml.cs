@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using AlbeLix.Models;
 using AbDefault;
-using AbDefault.Communication;
-using AbDefault.Model;
 using BankingBrowser.Helper;
 using BankingBrowser.View.Controls;
 using Microsoft.Win32;
@@ -31,9 +29,9 @@ namespace BankingBrowser.View.Windows {
 				Application.Current.Dispatcher.Invoke(() => {
 					stack1.Children.Clear();
 					App.Settings.whiteList.Clear();
+					InterCommunication.GetInstance().SendWhiteList();
 				});
 			};
-			InterCommunication.GetInstance().SendWhiteList();
 		}
 
 		/// <summary>

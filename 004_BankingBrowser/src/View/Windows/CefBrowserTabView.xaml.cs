@@ -37,7 +37,7 @@ namespace BankingBrowser.View.Windows
 			this.type = type;
 			this.name = name;
 			InitializeComponent();
-			menuBar.setUnsetBankingMode(Global.bankingMode, init: true);
+			menuBar.setUnsetBankingMode(Global.bankingMode, displayOnly: true);
 		}
 
 		/*

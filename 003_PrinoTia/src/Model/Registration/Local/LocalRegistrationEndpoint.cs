@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using AlbeLix.Helper;
 using PrinoTia.Helper;
+using Guard = PrinoTia.Helper.Guard;
 using PrinoTia.Model.Registration.Local.Interfaces;
 using PrinoTia.Model.Registration.Local.Models;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using AlbeLix.Helper;
 using PrinoTia.Helper;
 using PrinoTia.Model.Models;
 using PrinoTia.Model.Providers.Interfaces;

@@ -10,6 +10,7 @@ using PrinoTia.Model.Models;
 using PrinoTia.Model.Registration.Remote.Enums;
 using PrinoTia.Model.Registration.Remote.Interfaces;
 using PrinoTia.Model.Registration.Remote.Models;
+using AlbeLix.Models.Remote.Models;
 using Newtonsoft.Json;
 
 namespace PrinoTia.Model.Registration.Remote

@@ -1,5 +1,6 @@
 using PrinoTia.ViewModel.Interfaces;
 using System.Windows;
+using System.Windows.Controls;
 
 namespace PrinoTia.View.Windows.MelvaLio
 {

@@ -1,8 +1,6 @@
 using AlbeLix.Models;
 using AlbeLix.ViewModels;
 
-using LordaNia;
-
 using CytaLin.Commons.Interfaces;
 
 using PrinoTia.Helper;

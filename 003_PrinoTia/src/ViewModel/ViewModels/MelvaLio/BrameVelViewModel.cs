@@ -1,8 +1,6 @@
 using System.Threading;
 using AlbeLix.Models;
 
-using LordaNia;
-
 using CytaLin.Commons.Interfaces;
 
 using PrinoTia.Model.Enums;

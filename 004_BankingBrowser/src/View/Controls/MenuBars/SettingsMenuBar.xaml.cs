@@ -42,7 +42,7 @@ namespace BankingBrowser.View.Controls.MenuBars {
         }
 
         /// <summary>
-        /// No button in the XAML references this handler. Passwords are cleared first, then all
+        /// The sign-off button. Passwords are cleared first, then all
         /// tabs are closed and only the main tab is reopened.
         /// </summary>
         private void MenuSignOffUser_Click(object sender, RoutedEventArgs e) {

@@ -8,6 +8,9 @@ namespace PrinoTia.Model.Registration.Remote.Enums
         NotInNewsletter,
         TooManyRequests,
         ServerError,
-        Ok
+        Ok,
+        Deleted,
+        Banned,
+        TemprorarilyBanned
     }
 }

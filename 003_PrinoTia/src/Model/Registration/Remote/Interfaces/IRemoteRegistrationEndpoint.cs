@@ -1,5 +1,6 @@
 using PrinoTia.Model.Registration.Remote.Enums;
 using PrinoTia.Model.Registration.Remote.Models;
+using AlbeLix.Models.Remote.Models;
 using System.Threading.Tasks;
 
 namespace PrinoTia.Model.Registration.Remote.Interfaces

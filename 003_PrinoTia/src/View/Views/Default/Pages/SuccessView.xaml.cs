@@ -29,7 +29,7 @@ namespace PrinoTia.View.Views.Default.Pages {
             switch (arg1) {
                 // The new instance arrives as the second argument. Other events leave the current
                 // binding in place.
-                case ViewModelEventEnum.ViewModelReinitialized:
+                case ViewModelEventEnum.Added:
                     this.DataContext = arg2;
                     break;
                 default:

@@ -26,7 +26,7 @@ namespace PrinoTia.View.Views.Default.Pages {
             switch (arg1) {
                 // The replacement view model comes in as the second argument. Every other event
                 // keeps the existing binding.
-                case ViewModelEventEnum.ViewModelReinitialized:
+                case ViewModelEventEnum.Added:
                     this.DataContext = arg2;
                     break;
                 default:

@@ -26,7 +26,7 @@ namespace PrinoTia.View.Views.Default.Pages {
             switch (arg1) {
                 // The second argument is the new view model. All other events are ignored and the
                 // page keeps its binding.
-                case ViewModelEventEnum.ViewModelReinitialized:
+                case ViewModelEventEnum.Added:
                     this.DataContext = arg2;
                     break;
                 default:

@@ -7,9 +7,6 @@ using AbLog.Commons.Interfaces;
 using PrinoTia.Model.Interfaces;
 using PrinoTia.Model.Providers.Interfaces;
 using PrinoTia.Model.Registration.Remote.Models;
-using PrinoTia.Model.Registration.Remote.Results;
-using PrinoTia.Model.Registration.Results;
-using PrinoTia.Model.Results;
 using PrinoTia.ViewModel.Interfaces.Pages;
 using PrinoTia.ViewModel.Mediator.Interfaces;
 using System;
@@ -212,7 +209,7 @@ namespace PrinoTia.ViewModel.ViewModels.Default.Pages
             _user = CreateUserIfNecessary(_user);
            
             // If the program is already registered online, no activation link is sent.
-            if (RegisterProgramOnlineResult.Registered == await _registrationManager.RegisterProgramOnline(_appInformation, _cultureInfo, _cancellationToken, _user))
+            if (Model.Registration.Enums.RegistrationStatus.Registered == await _registrationManager.RegisterProgramOnline(_appInformation, _cultureInfo, _cancellationToken, _user))
             {
                 _mediator.NotifyColleagues("ShowSuccessView");
                 return;

@@ -5,6 +5,7 @@ using AlbeLix.ViewModels;
 using AbLanguage.Interface;
 using AbLog.Commons.Interfaces;
 using PrinoTia.Helper;
+using Guard = PrinoTia.Helper.Guard;
 using PrinoTia.Model.Interfaces;
 using PrinoTia.Model.Providers.Interfaces;
 using PrinoTia.ViewModel.Interfaces.Pages;

@@ -1,0 +1,6 @@
+namespace PrinoTia.ViewModel.Interfaces.Pages
+{
+    public interface IInitializingRegistrationViewModel
+    {
+    }
+}

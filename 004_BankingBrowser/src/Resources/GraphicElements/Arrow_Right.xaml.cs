@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace BankingBrowser.Resources.GraphicElements
+{
+    public partial class Arrow_Right : UserControl
+    {
+        public Arrow_Right()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System.Windows.Controls;
+using System.Windows.Media;
+
+namespace BankingBrowser.Resources.GraphicElements
+{
+    public partial class Lock_Negative : UserControl
+    {
+        /// <summary>
+        /// Replaces the path's fill, for example "#fe2d34", as Play.Color does.
+        /// </summary>
+        public string Color
+        {
+            set
+            {
+                PFill.Fill = new SolidColorBrush((Color)ColorConverter.ConvertFromString(value));
+            }
+        }
+
+        public Lock_Negative()
+        {
+            InitializeComponent();
+        }
+    }
+}
