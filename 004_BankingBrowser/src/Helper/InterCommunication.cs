@@ -240,12 +240,16 @@ namespace BankingBrowser.Helper {
         }
 
         /// <summary>
-        /// BrowserSubProcess reads the url back from the system code page into UTF-8, so it is
+        /// BrowserSubProcess reads a url back from the system code page into UTF-8, so it is
         /// handed over the other way round.
         /// </summary>
+        public static string ToFormsUrl(string url) {
+            return Encoding.Default.GetString(Encoding.UTF8.GetBytes(url ?? ""));
+        }
+
         public void SendMessageLoadUrl(string url) {
             EventHandlingObject eho = new EventHandlingObject(EventHandlingObject.EventType.load);
-            eho.keyValues.Add("url", Encoding.Default.GetString(Encoding.UTF8.GetBytes(url ?? "")));
+            eho.keyValues.Add("url", ToFormsUrl(url));
             SendMessage(ChannelFORMS, eho);
         }
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Text;
 using System.Windows;
 using System.Windows.Input;
 using AlbeLix.ViewModels;
@@ -77,7 +76,7 @@ namespace BankingBrowser.ViewModel.ViewModels {
             Items.Add(tab);
             if (IsWebTab(tab) && !createdByForms) {
                 SendToForms(EventHandlingObject.EventType.newtab, new Dictionary<string, object> {
-                    { "type", "web" }, { "url", Encoding.Default.GetString(Encoding.UTF8.GetBytes(url ?? "")) }, { "tabid", tab.id }, { "select", select } });
+                    { "type", "web" }, { "url", InterCommunication.ToFormsUrl(url) }, { "tabid", tab.id }, { "select", select } });
             }
             if (select)
                 SelectedItem = tab;
