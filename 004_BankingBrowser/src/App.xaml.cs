@@ -27,6 +27,7 @@ using XDMessaging;
 using Application = System.Windows.Application;
 using ExitEventArgs = System.Windows.ExitEventArgs;
 using LanleTor.CommunicationHandling;
+using LanleTor.Favorites;
 using System.Windows.Threading;
 
 namespace BankingBrowser {
@@ -96,6 +97,8 @@ namespace BankingBrowser {
 			catch (Exception ex) {
 				Log.Error("Loading settings failed!", ex);
 			}
+			FavoritesManager.SetFavorites(m.favorites);
+			Global.secureDownloads.SetDownloads(m.downloads);
 
 			return m;
 		}
@@ -181,10 +184,13 @@ namespace BankingBrowser {
 		}
 
 		/// <summary>
-		/// A failed save is logged and not thrown, so callers such as OnExit carry on.
+		/// Saves the live favorites and downloads (UnmarkDownloadIds replaces the downloads). A
+		/// failed save is logged and not thrown, so callers such as OnExit carry on.
 		/// </summary>
 		public static void SaveSettings(bool exit = false, bool deleteUser = false) {
 			try {
+				Settings.favorites = FavoritesManager.GetFavorites();
+				Settings.downloads = Global.secureDownloads.GetDownloads();
 				Settings.Save();
 			}
 			catch (Exception ex) {

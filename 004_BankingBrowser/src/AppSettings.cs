@@ -3,6 +3,8 @@ using System.IO;
 using AlbeLix.Models;
 using BankingBrowser.Model.ProxyApi;
 using BankingBrowser.View.Controls;
+using LanleTor.Downloads;
+using LanleTor.Favorites;
 using Newtonsoft.Json;
 
 namespace BankingBrowser {
@@ -39,6 +41,8 @@ namespace BankingBrowser {
         public bool allowUnsecureCertificate { get; set; }
         public bool randomizeUserAgent { get; set; }
 
+        public List<Favorite> favorites = new List<Favorite>();
+        public Dictionary<string, SecureDownload> downloads = new Dictionary<string, SecureDownload>();
         public List<WhiteListEntry> whiteList = new List<WhiteListEntry>();
 
         public bool firstStart = true;

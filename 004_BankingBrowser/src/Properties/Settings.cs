@@ -25,6 +25,12 @@ namespace BankingBrowser.Properties {
 
         [ApplicationScopedSetting]
         [DefaultSettingValue("BankingBrowser")]
+        public string PromoTag {
+            get { return (string)this["PromoTag"]; }
+        }
+
+        [ApplicationScopedSetting]
+        [DefaultSettingValue("BankingBrowser")]
         public string Title {
             get { return (string)this["Title"]; }
         }

@@ -51,11 +51,11 @@ namespace BankingBrowser.View.Windows {
 
         /// <summary>
         /// Sends the screen rectangle, in pixels, of the selected tab's content below its menu
-        /// bar.
+        /// bar; nothing while an internal tab is selected, so the browser stays hidden.
         /// </summary>
         private void sendCoordinates() {
             FrameworkElement content = MainViewModel.thisInstance.SelectedItem?.Content as FrameworkElement;
-            if (content == null || WindowState == WindowState.Minimized || PresentationSource.FromVisual(content) == null)
+            if (content == null || !MainViewModel.IsWebTab(MainViewModel.thisInstance.SelectedItem) || WindowState == WindowState.Minimized || PresentationSource.FromVisual(content) == null)
                 return;
             MenuBarControl menu = MainViewModel.thisInstance.getMenuBar(MainViewModel.thisInstance.SelectedItem);
             Point topLeft = menu.IsVisible ? menu.PointToScreen(new Point(0, menu.ActualHeight)) : content.PointToScreen(new Point(0, 0));
@@ -92,6 +92,8 @@ namespace BankingBrowser.View.Windows {
         }
 
         private void Window_Activated(object sender, EventArgs e) {
+            if (!MainViewModel.IsWebTab(MainViewModel.thisInstance?.SelectedItem))
+                return;
             MainViewModel.SendToForms(EventHandlingObject.EventType.enableTopMost);
             MainViewModel.SendToForms(EventHandlingObject.EventType.bringtofront);
         }

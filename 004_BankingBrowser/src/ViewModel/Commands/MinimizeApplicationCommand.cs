@@ -11,10 +11,14 @@ namespace BankingBrowser.ViewModel.Commands
         {
             Application.Current.MainWindow.WindowState = WindowState.Minimized;
             // Tells bound controls to re-query CanExecute, which is false while the main window is
-            // minimized.
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            // minimized; WPF re-queries on its own once the window is restored and takes focus.
+            CommandManager.InvalidateRequerySuggested();
         }
         public bool CanExecute(object parameter) => Application.Current.MainWindow.WindowState != WindowState.Minimized;
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged
+        {
+            add => CommandManager.RequerySuggested += value;
+            remove => CommandManager.RequerySuggested -= value;
+        }
     }
 }
