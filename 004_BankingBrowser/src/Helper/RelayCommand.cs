@@ -1,24 +1,11 @@
 using System;
-using System.Windows.Input;
 
 namespace BankingBrowser.Helper {
     /// <summary>
-    /// Command over a parameterless action, as ClosableTab uses it for closing.
+    /// AlbeLix's command over a parameterless action, as ClosableTab uses it for closing.
     /// </summary>
-    public class RelayCommand : ICommand {
-        private readonly Action _execute;
-
-        public RelayCommand(Action execute) {
-            _execute = execute ?? throw new ArgumentNullException(nameof(execute));
+    public class RelayCommand : AlbeLix.Commands.RelayCommand {
+        public RelayCommand(Action execute) : base(execute == null ? null : new Action<object>(parameter => execute())) {
         }
-
-        public event EventHandler CanExecuteChanged {
-            add { CommandManager.RequerySuggested += value; }
-            remove { CommandManager.RequerySuggested -= value; }
-        }
-
-        public bool CanExecute(object parameter) => true;
-
-        public void Execute(object parameter) => _execute();
     }
 }
