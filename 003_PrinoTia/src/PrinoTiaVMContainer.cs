@@ -69,14 +69,13 @@ namespace PrinoTia
                 return;
             }
 
-            // A callback counts as a duplicate when its declaring type and method name match an
-            // existing one, so a second instance of the same view class adds no second entry.
+            // A callback counts as a duplicate when it is the same method on the same instance, so
+            // a second instance of the same view class adds its own entry.
             var exists = false;
 
             // We can have multiple ViewModels for one Notification Receiver (ex. Error). 
             foreach (var ibfViewModelAction in _notificationReceiver[type])
-                if (ibfViewModelAction.Method.DeclaringType.FullName + "." + ibfViewModelAction.Method.Name ==
-                    callback.Method.DeclaringType.FullName + "." + callback.Method.Name)
+                if (ibfViewModelAction.Equals(callback))
                     exists = true;
 
             if (!exists)

@@ -16,6 +16,8 @@ using PrinoTia.Model.Registration.Enums;
 using PrinoTia.Model.Registration.Local;
 using PrinoTia.Model.Registration.Remote;
 using PrinoTia.Model.Registration.Remote.Enums;
+using PrinoTia.ViewModel.Mediator;
+using PrinoTia.ViewModel.ViewModels.Default;
 using Xunit;
 
 namespace Tests.PrinoTia
@@ -86,6 +88,10 @@ namespace Tests.PrinoTia
             Assert.True(manager.GotRegisteredAlready(_app));
             Assert.True(manager.GotRegisteredAlready(new AppInformation { AppId = 7, AppName = "BankingBrowser", Version = 2.9 }));
             Assert.False(manager.GotRegisteredAlready(new AppInformation { AppId = 7, AppName = "BankingBrowser", Version = 3.0 }));
+
+            // Two reads give equal data in different lists, so their hash codes agree.
+            var endpoint = new LocalRegistrationEndpoint(_folder);
+            Assert.Equal(endpoint.Read().GetHashCode(), endpoint.Read().GetHashCode());
         }
 
         [Fact]
@@ -126,6 +132,9 @@ namespace Tests.PrinoTia
                 var response = await manager.SendActivationLink(user, _app, CultureInfo.InvariantCulture, CancellationToken.None);
                 Assert.Equal(ActivationLinkStatus.InvalidAccessToken, response.ActivationLinkStatus);
                 Assert.Equal("No", response.CustomerMessage);
+                // A status the service does not handle is a failure, not a sent link.
+                var missing = await Manager(Refusing(404, "", stop.Token)).SendActivationLink(user, _app, CultureInfo.InvariantCulture, CancellationToken.None);
+                Assert.Equal(ActivationLinkStatus.ServerError, missing.ActivationLinkStatus);
 
                 Assert.Equal(RegistrationStatus.Unregistered, await manager.RegisterProgramOnline(_app, CultureInfo.InvariantCulture, CancellationToken.None));
                 Assert.True(manager.NeedsRegistration(_app));
@@ -150,6 +159,19 @@ namespace Tests.PrinoTia
             var invalid = await closed.SendActivationLink(new User { Email = "no-address" }, _app, CultureInfo.InvariantCulture, CancellationToken.None);
             Assert.Equal(ActivationLinkStatus.InvalidInformation, invalid.ActivationLinkStatus);
             Assert.False(closed.GotRegisteredAlready(_app));
+        }
+
+        [Fact]
+        public void ReopenedDialogsViewModelGetsThePageMessages()
+        {
+            var mediator = new Mediator();
+            var log = new FileLog(Path.Combine(_folder, "log.txt"));
+            var first = new RegistrationViewModel(_app, log, mediator, Manager("http://127.0.0.1:9"));
+            var second = new RegistrationViewModel(_app, log, mediator, Manager("http://127.0.0.1:9"));
+
+            mediator.NotifyColleagues("ShowSuccessView");
+            Assert.Equal("SuccessView", first.SelectedView);
+            Assert.Equal("SuccessView", second.SelectedView);
         }
     }
 }

@@ -57,9 +57,8 @@ namespace PrinoTia.Model.Models
             if (!(obj is ProgramInformation applicationInformation))
                 return false;
 
-            // Equality compares hashes only, so two different objects whose hashes collide count
-            // as equal.
-            return (applicationInformation.GetHashCode() == this.GetHashCode() );
+            return AppId == applicationInformation.AppId && string.Equals(AppName, applicationInformation.AppName)
+                && Version.Equals(applicationInformation.Version) && string.Equals(PromoTag, applicationInformation.PromoTag);
             
         }
 

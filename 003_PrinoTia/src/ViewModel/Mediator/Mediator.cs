@@ -16,7 +16,7 @@ namespace PrinoTia.ViewModel.Mediator
         /// <summary>
         ///     Register a colleague with the given token and callback. Duplicate registrations are allowed and all
         ///     Callbacks for any given token will be called on a notification. However, the exact same
-        ///     token-callback pair cannot be registered more than once.
+        ///     token-callback pair (same method on the same instance) cannot be registered more than once.
         /// </summary>
         public void Register(string token, Action<object> callback)
         {
@@ -31,10 +31,9 @@ namespace PrinoTia.ViewModel.Mediator
                 bool duplicate = false;
                 foreach (Action<object> item in PlDict[token])
                 {
-                    // Duplicates are matched by declaring type and method name only, so a second
-                    // instance of the same class cannot register the same handler for the same
-                    // token.
-                    if (item.Method.DeclaringType.FullName + "." + item.Method.Name == callback.Method.DeclaringType.FullName + "." + callback.Method.Name)
+                    // Delegate equality compares method and target, so a second instance of the same
+                    // class still registers its own handler.
+                    if (item.Equals(callback))
                     {
                         duplicate = true;
                     }

@@ -215,7 +215,8 @@ namespace PrinoTia.Model.Registration.Remote
 			}
 			else
 			{
-				sendActivationLinkResponse = new SendActivationLinkResponse(ActivationLinkStatus.Created, ActivationLinkErrorCode.None, string.Empty, string.Empty, string.Empty, string.Empty);
+				// Any other code (404, 502, 503, ...) is a failed request: nothing was created.
+				sendActivationLinkResponse = new SendActivationLinkResponse(ActivationLinkStatus.ServerError, ActivationLinkErrorCode.Error, response.Meta, string.Empty, string.Empty, string.Empty);
 			}
 
 			return sendActivationLinkResponse;
@@ -242,11 +243,12 @@ namespace PrinoTia.Model.Registration.Remote
 
 			// ParseBaseMeta treats Status true as unexpected and returns ServerError. For a 201
 			// that result is replaced below by parsing the data element. A null result means the
-			// meta holds a well-formed error with a known code.
+			// meta holds a well-formed error with a known code, which, as for a 400, names what the
+			// server refused.
 			var response = this.ParseBaseMeta(responseMeta, ref errorCode);
 			if (response == null)
 			{
-				response = new SendActivationLinkResponse(ActivationLinkStatus.InvalidAccessToken, errorCode, responseMeta.Error.Message, responseMeta.Error.CustomerMessage, string.Empty, string.Empty);
+				response = new SendActivationLinkResponse(ActivationLinkStatus.InvalidInformation, errorCode, responseMeta.Error.Message, responseMeta.Error.CustomerMessage, string.Empty, string.Empty);
 			}
 			else if (responseMeta.Status)
 			{

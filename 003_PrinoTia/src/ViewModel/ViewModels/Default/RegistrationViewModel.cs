@@ -205,11 +205,10 @@ namespace PrinoTia.ViewModel.ViewModels.Default {
         }
 
         /// <summary>
-        /// The finalizer goes through Dispose(), which passes true, so finalization also cancels
-        /// the token source.
+        /// The finalizer passes false, so it touches no managed objects.
         /// </summary>
         ~RegistrationViewModel() {
-            Dispose();
+            Dispose(false);
         }
 
         #endregion IDisposable Support

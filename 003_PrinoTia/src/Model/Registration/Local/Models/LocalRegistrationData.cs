@@ -70,7 +70,8 @@ namespace PrinoTia.Model.Registration.Local.Models
         {
             var hashCode = 13; // prime number
             if (User != null) { hashCode = (hashCode * 7) + User.GetHashCode(); }
-            if (ProgramRegistrations != null && ProgramRegistrations.Count > 0) { hashCode = (hashCode * 7) + ProgramRegistrations.GetHashCode(); }
+            // Equals ignores order and list identity, so the items are combined regardless of order.
+            if (ProgramRegistrations != null && ProgramRegistrations.Count > 0) { hashCode = (hashCode * 7) + ProgramRegistrations.Distinct().Aggregate(0, (h, r) => h ^ (r?.GetHashCode() ?? 0)); }
 
             return hashCode;
         }

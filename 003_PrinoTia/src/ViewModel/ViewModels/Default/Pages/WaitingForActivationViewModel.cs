@@ -125,7 +125,7 @@ namespace PrinoTia.ViewModel.ViewModels.Default.Pages
             _cancellationTokenSource = new CancellationTokenSource();
             _cancellationToken = _cancellationTokenSource.Token;
 
-            IsUserInNewsletterResponse newsletterResponse;
+            IsUserInNewsletterResponse newsletterResponse = null;
           
             do
             {
@@ -147,6 +147,11 @@ namespace PrinoTia.ViewModel.ViewModels.Default.Pages
                         _log.Info("Task got cancelled by user.", tcexec);
                     }
 
+                }
+                catch (OperationCanceledException) when (_cancellationToken.IsCancellationRequested)
+                {
+                    // Change or StopPolling cancelled the request in flight; handled as a cancel below.
+                    break;
                 }
                 catch (Exception e)
                 {
@@ -207,11 +212,15 @@ namespace PrinoTia.ViewModel.ViewModels.Default.Pages
         }
 
         /// <summary>
-        /// The task is not awaited, so its failures are never observed and polling keeps running.
+        /// The task is not awaited; a failure is logged and shown as a soft error.
         /// </summary>
         public void Resend(object obj)
         {            
-            _registrationManager.SendActivationLink(_user, _appInformation, _cultureInfo, _cancellationToken);           
+            _registrationManager.SendActivationLink(_user, _appInformation, _cultureInfo, _cancellationToken).
+                ContinueWith((result) => {
+                    _log?.Error("Error while resending the activation link", result.Exception);
+                    _mediator.NotifyColleagues("ShowSoftErrorView");
+                }, TaskContinuationOptions.OnlyOnFaulted);
         }
     }
 }
