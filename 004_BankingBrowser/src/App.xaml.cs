@@ -47,7 +47,7 @@ namespace BankingBrowser {
 		public App() {
             // Set before any path is built, because the switch only takes effect if it is in place
             // before the path APIs first read it.
-            AppContext.SetSwitch("UseLegacyPathHandling", true);
+            AppContext.SetSwitch("Switch.System.IO.UseLegacyPathHandling", true);
 		}
 		
 		public static void InitCef() {
@@ -260,13 +260,17 @@ namespace BankingBrowser {
 								Thread show = new Thread(delegate() {
 									App.Current.Dispatcher.Invoke(delegate() {
 										var mBoxConfirm = new View.Controls.MessageBox(L.G("General.error", true), L.G("General.nosubprocess", true));
-										mBoxConfirm.okClicked += delegate(object x, RoutedEventArgs ex) {
+										// Closed follows OK as well as the window's close button,
+										// so either way the app exits.
+										mBoxConfirm.Closed += delegate(object x, EventArgs ex) {
 											System.Windows.Application.Current.Dispatcher.Invoke(delegate() {
 												InterCommunication.GetInstance().SendMessageClose();
 												InterCommunication.GetInstance().Dispose();
-												// Waits for the helper to end before the app exits
-												// with code 1.
-												subProcess.WaitForExit();
+												// Waits up to 5 s for the helper to end, and ends a
+												// hung helper, before the app exits with code 1.
+												if (!subProcess.WaitForExit(5000)) {
+													subProcess.Kill();
+												}
 												Application.Current.Shutdown(1);
 											});
 										};
@@ -323,6 +327,8 @@ namespace BankingBrowser {
 				}
 				catch (Exception ex) {
 					Log.Error("error", ex);
+					// The outer handler hides the splash and rethrows, so start-up fails.
+					throw;
 				}
 			}
 			catch (Exception e) {

@@ -27,8 +27,7 @@ namespace BankingBrowser.Model {
         }
 
         /// <summary>
-        /// checkuncheck runs first and may set useCustomizedDownloadLocation to false when asking
-        /// is on, but the assignment below then sets it to true anyway.
+        /// The flag follows the box; checkuncheck only enables or disables the folder controls.
         /// </summary>
         private void usecustomdownload_Checked(object sender, RoutedEventArgs e) {
             checkuncheck();
@@ -48,8 +47,8 @@ namespace BankingBrowser.Model {
 
         /// <summary>
         /// The custom location stays enabled only when "use custom" is checked and "always ask" is
-        /// unchecked; any other combination disables the folder controls and sets the flag to
-        /// false, which resets the path to Downloads.
+        /// unchecked; any other combination disables the folder controls. The flag is left alone,
+        /// because setting it to false resets the stored path to Downloads.
         /// </summary>
         private void checkuncheck() {
             if(App.Settings != null) {
@@ -57,7 +56,6 @@ namespace BankingBrowser.Model {
                 // two-state checkboxes here never enter it.
                 if(usecustomdownload.IsChecked.Value) {
                     if(!alwaysaskforlocation.IsChecked.Value) {
-                        App.Settings.useCustomizedDownloadLocation = true;
                         defaultDownloadLocation.IsEnabled = true;
                         selectDownloadFolder.IsEnabled = true;
                         setDefaultDownloadLocation.IsEnabled = true;
@@ -65,7 +63,6 @@ namespace BankingBrowser.Model {
                     }
                 }
 
-                App.Settings.useCustomizedDownloadLocation = false;
                 defaultDownloadLocation.IsEnabled = false;
                 selectDownloadFolder.IsEnabled = false;
                 setDefaultDownloadLocation.IsEnabled = false;

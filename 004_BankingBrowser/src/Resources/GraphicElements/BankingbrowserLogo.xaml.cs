@@ -23,18 +23,20 @@ namespace BankingBrowser.Resources.GraphicElements
         public Brush Color
         {
             get { return (Brush)GetValue(ColorProperty); }
-            // The three path fills are copied only when this setter runs; SetValue calls or
-            // bindings on ColorProperty skip this code.
-            set
-            {
-                SetValue(ColorProperty, value);
-                Pfill1.Fill = value;
-                Pfill2.Fill = value;
-                Pfill3.Fill = value;
-            }
+            set { SetValue(ColorProperty, value); }
         }
 
-        public static DependencyProperty ColorProperty = DependencyProperty.Register("Color", typeof(Brush), typeof(BankingbrowserLogo), new UIPropertyMetadata(null));
+        public static DependencyProperty ColorProperty = DependencyProperty.Register("Color", typeof(Brush), typeof(BankingbrowserLogo), new UIPropertyMetadata(null, OnColorChanged));
+
+        // Runs for every change of ColorProperty, so XAML attributes, styles and bindings, which
+        // call SetValue directly, also repaint the three paths.
+        private static void OnColorChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            BankingbrowserLogo logo = (BankingbrowserLogo)d;
+            logo.Pfill1.Fill = (Brush)e.NewValue;
+            logo.Pfill2.Fill = (Brush)e.NewValue;
+            logo.Pfill3.Fill = (Brush)e.NewValue;
+        }
         #endregion
 
         #region Mouse Over Color

@@ -14,7 +14,7 @@ namespace BankingBrowser.Resources.GraphicElements
         /// </summary>
         public static DependencyProperty ColorProperty
         = DependencyProperty.Register("Color", typeof(System.Windows.Media.Brush), typeof(ChipBankingIcon),
-        new UIPropertyMetadata(null));
+        new UIPropertyMetadata(null, OnColorChanged));
 
         public static DependencyProperty MouseOverColorProperty
         = DependencyProperty.Register("MouseOverColor", typeof(System.Windows.Media.Brush), typeof(ChipBankingIcon),
@@ -31,15 +31,21 @@ namespace BankingBrowser.Resources.GraphicElements
             }
             set
             {
-                // Only assignments through this setter repaint the four paths; WPF bindings,
-                // styles and animations call SetValue directly and skip these lines.
                 this.SetValue(ColorProperty, value);
-                // A null brush leaves the paths unfilled.
-                PFil1.Fill = value;
-                PFill2.Fill = value;
-                PFill3.Fill = value;
-                PFill4.Fill = value;
             }
+        }
+
+        /// <summary>
+        /// Runs for every change of ColorProperty, so bindings, styles and animations, which call
+        /// SetValue directly, also repaint the four paths. A null brush leaves them unfilled.
+        /// </summary>
+        private static void OnColorChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ChipBankingIcon icon = (ChipBankingIcon)d;
+            icon.PFil1.Fill = (Brush)e.NewValue;
+            icon.PFill2.Fill = (Brush)e.NewValue;
+            icon.PFill3.Fill = (Brush)e.NewValue;
+            icon.PFill4.Fill = (Brush)e.NewValue;
         }
 
         [System.ComponentModel.Browsable(true)]

@@ -2,7 +2,7 @@ using System.Windows;
 
 namespace BankingBrowser.View.Controls {
     /// <summary>
-    /// OK dialog. It shows itself, since its callers only subscribe to okClicked.
+    /// OK dialog. It shows itself, since its callers only subscribe to okClicked or Closed.
     /// </summary>
     public partial class MessageBox : Window {
         public event RoutedEventHandler okClicked;

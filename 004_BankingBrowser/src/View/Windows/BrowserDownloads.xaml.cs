@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using AbLanguage;
@@ -104,7 +105,7 @@ namespace BankingBrowser.View.Windows {
             SecureDownload sd = (SecureDownload)e;
             Application.Current.Dispatcher.Invoke(() =>
             {
-                if (!this.CompleteDownloadsList.Items.Contains(sd))
+                if (!this.CompleteDownloadsList.Items.OfType<SecureDownloadControl>().Any(c => c.secureDownload.id.Equals(sd.id)))
                 {
                     var element = new SecureDownloadControl(sd);
                     element.SetColor(System.Windows.Media.Brushes.Black);

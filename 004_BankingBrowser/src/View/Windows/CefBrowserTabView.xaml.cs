@@ -27,8 +27,8 @@ namespace BankingBrowser.View.Windows
 		WindowsFormsHost host = null;
 
 		/// <summary>
-		/// Each tab keeps its own browser and request context, both built on Loaded and released by
-		/// Dispose.
+		/// Each tab keeps its own browser and request context, both built on the first Loaded and
+		/// released by Dispose.
 		/// </summary>
 		public CefBrowserTabView(string name, BankingBrowser.View.Controls.CloasableTab.ClosableTab.menuType type, ClosableTab theTab, string url = null)
 		{
@@ -45,6 +45,11 @@ namespace BankingBrowser.View.Windows
 		 */
 		private void UserControl_Loaded(object sender, System.Windows.RoutedEventArgs e)
 		{
+			// Loaded fires again each time the tab is selected; the browser is built only once.
+			if (host != null)
+			{
+				return;
+			}
 			host = new WindowsFormsHost();
 			// A fresh RequestContext per tab keeps cookies and session apart from other tabs.
 			rc = new RequestContext();

@@ -100,7 +100,7 @@ namespace BankingBrowser.View.Controls.MenuBars {
                     }
                     counter++;
                 }
-            } else if(this.DownloadsList.Items.Count == 0 && Global.secureDownloads.GetDownloads().Count > 0) {
+            } else if(Application.Current.Dispatcher.Invoke(() => this.DownloadsList.Items.Count) == 0 && Global.secureDownloads.GetDownloads().Count > 0) {
                 isInList = true;
             }
             counter = 0;
@@ -127,12 +127,12 @@ namespace BankingBrowser.View.Controls.MenuBars {
                 }));
             } else {
                 if(isInList || type==1) { //falls im zu bearbeiten maximal 4
-                    // Enumerates Items off the UI thread and marshals each Refresh separately.
-                    foreach(SecureDownloadControl sdc in this.DownloadsList.Items) {
-                        Application.Current.Dispatcher.Invoke(new Action(()=> {
+                    // Enumerates Items on the UI thread, where they are also changed.
+                    Application.Current.Dispatcher.Invoke(new Action(()=> {
+                        foreach(SecureDownloadControl sdc in this.DownloadsList.Items) {
                             sdc.Refresh();
-                        }));
-                    }
+                        }
+                    }));
                 }
             }
         }

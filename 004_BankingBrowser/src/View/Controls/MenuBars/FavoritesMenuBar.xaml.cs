@@ -15,15 +15,11 @@ namespace BankingBrowser.View.Controls.MenuBars {
         private List<Favorite> favs;
 
         /// <summary>
-        /// Treats a null name as equal to anything, which can make the sort order inconsistent when
-        /// some names are missing.
+        /// Sorts favorites without a name first.
         /// </summary>
         private class comparere_name : IComparer<Favorite> {
             public int Compare(Favorite x, Favorite y) {
-                if(x.name==null || y.name==null) {
-                    return 0;
-                }
-                return x.name.CompareTo(y.name);
+                return string.Compare(x.name, y.name);
             }
         }
 
