@@ -13,9 +13,8 @@ namespace AlbeLix.Converter
         /// <inheritdoc />
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // A string parameter is parsed with the thread culture, so "0.5" can fail or change
-            // meaning under comma-decimal cultures.
-            double paramVal = parameter is string ? double.Parse(parameter as string) : (double)parameter;
+            // A string parameter comes from markup, so it is parsed with the invariant culture.
+            double paramVal = parameter is string ? double.Parse(parameter as string, CultureInfo.InvariantCulture) : (double)parameter;
 
             // The value must be a boxed double; an int or null throws here.
             return (double)value + paramVal;

@@ -17,8 +17,8 @@ namespace AlbeLix.Converter
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // The back conversion also returns a bool rather than the parameter value.
-            return Equals(value, parameter);
+            // A true result writes the compared value back; false leaves the source alone.
+            return true.Equals(value) ? parameter : Binding.DoNothing;
         }
     }
 }

@@ -24,8 +24,8 @@ namespace AlbeLix.Converter
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             if (value == null) throw new ArgumentNullException("value");
-            // Expects a boxed double and gives back a double, not the float that Convert took.
-            return (double)value / 100;
+            // Expects a boxed double and gives back the float that Convert took.
+            return (float)((double)value / 100);
         }
     }
 }

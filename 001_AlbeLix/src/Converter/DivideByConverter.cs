@@ -17,7 +17,7 @@ namespace AlbeLix.Converter
             if (value == null) return 0;
             // Without a parameter the value is halved, e.g. 300.0 gives 150.0.
             if (parameter == null) return (double)value / 2;
-            double paramVal = parameter is string ? double.Parse(parameter as string) : (double)parameter;
+            double paramVal = parameter is string ? double.Parse(parameter as string, CultureInfo.InvariantCulture) : (double)parameter;
 
             // A divisor of 0 gives Infinity or NaN rather than throwing, since this is double
             // division.

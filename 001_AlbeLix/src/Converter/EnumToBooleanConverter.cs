@@ -36,8 +36,9 @@ namespace AlbeLix.Converter
 
             if (parameterString == null) return DependencyProperty.UnsetValue;
 
-            // Returns the named member whatever the incoming bool is, so unchecking also writes
-            // that member back.
+            // Only a checked button writes its member back; unchecking leaves the source alone.
+            if (!true.Equals(value)) return Binding.DoNothing;
+
             return Enum.Parse(targetType, parameterString);
         }
     }

@@ -183,6 +183,7 @@ namespace AlbeLix.Helper
             if (programkey32 != null)
             {
                 var installLocation = programkey32.GetValue("InstallLocation", null)?.ToString();
+                programkey32.Dispose();
                 if (Directory.Exists(installLocation))
                 {
                     return installLocation;
@@ -196,6 +197,7 @@ namespace AlbeLix.Helper
                 if (programkey64 != null)
                 {
                     var installLocation = programkey64.GetValue("InstallLocation", null)?.ToString();
+                    programkey64.Dispose();
                     if (Directory.Exists(installLocation))
                     {
                         return installLocation;
@@ -215,8 +217,8 @@ namespace AlbeLix.Helper
         {
             try
             {
-                var key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, view);
-                var keySw = key.OpenSubKey(_registryEntryUninstall, write);
+                using var key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, view);
+                using var keySw = key.OpenSubKey(_registryEntryUninstall, write);
                 var programkey = keySw?.OpenSubKey(id, write);
                 return programkey;
             }

@@ -23,7 +23,7 @@ namespace AlbeLix.Helper
             {
                 // A missing NDP key makes registryKey null and the outer catch returns an empty
                 // list.
-                RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP");
+                using RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP");
                 string[] subKeyNames = registryKey.GetSubKeyNames();
                 foreach (string item in subKeyNames)
                 {
@@ -53,14 +53,14 @@ namespace AlbeLix.Helper
                         // Check if version is higher or equal 4
                         if (installedVersion >= 4)
                         {
-                            RegistryKey registryKey2 = registryKey.OpenSubKey(item);
+                            using RegistryKey registryKey2 = registryKey.OpenSubKey(item);
                             string[] subKeyNames2 = registryKey2.GetSubKeyNames();
 
                             foreach (string keyName in subKeyNames2)
                             {
                                 try
                                 {
-                                    RegistryKey keySub = registryKey2.OpenSubKey(keyName);
+                                    using RegistryKey keySub = registryKey2.OpenSubKey(keyName);
                                     // A missing "version" value returns the int default 0, so the
                                     // string cast throws and that subkey is skipped by the catch.
                                     string subVersion = (string)keySub.GetValue("version", 0);

@@ -193,6 +193,7 @@ public class InternetHelper
 
         if (!string.IsNullOrEmpty(browserProgid))
         {
+            regKey.Dispose();
             regKey = Registry.ClassesRoot.OpenSubKey(browserProgid + @"\shell\open\command");
 
             string command = regKey?.GetValue("").ToString();
@@ -218,6 +219,7 @@ public class InternetHelper
         // file.
         if (string.IsNullOrEmpty(browserPath))
         {
+            regKey?.Dispose();
             regKey = Registry.ClassesRoot.OpenSubKey(@"http\shell\open\command", false);
 
             string command = regKey?.GetValue("").ToString();
@@ -235,6 +237,7 @@ public class InternetHelper
 
         #endregion
 
+        regKey?.Dispose();
         return browserPath;
     }
 

@@ -18,12 +18,12 @@ namespace AlbeLix.Helper
 		{
 			string username = null;
 
-			var query = new ManagementClass("Win32_ComputerSystem");
-			var instances = query.GetInstances();
-			var enumerator = instances.GetEnumerator();
+			using var query = new ManagementClass("Win32_ComputerSystem");
+			using var instances = query.GetInstances();
+			using var enumerator = instances.GetEnumerator();
 			enumerator.MoveNext();
 
-			var managementBaseObject = enumerator.Current;
+			using var managementBaseObject = enumerator.Current;
 			var user = (string)managementBaseObject["UserName"];
 			if (withoutDomain)
 			{

@@ -190,8 +190,6 @@ namespace AlbeLix.Helper
                     // If the child is found, break so we do not overwrite the found child. 
                     if (foundChild != null)
                     {
-                        // A child of the requested type is not searched further down, so a
-                        // matching descendant below it is never found.
                         break;
                     }
                 }
@@ -204,6 +202,10 @@ namespace AlbeLix.Helper
                         foundChild = (T)child;
                         break;
                     }
+
+                    // A child of the requested type with another name is searched further down.
+                    foundChild = FindChild<T>(child, childName);
+                    if (foundChild != null) break;
                 }
                 else
                 {

@@ -56,7 +56,7 @@ namespace AlbeLix.Helper
 				content.MaxWidth : content.DesiredSize.Width + 2;
 			// Measures a second time with the width fixed, so wrapped content reports its real
 			// height.
-			content.Measure(new Size(content.ActualWidth, double.PositiveInfinity));
+			content.Measure(new Size(window.Width, double.PositiveInfinity));
 			if (windowHasTitlebar)
 				window.Height = content.DesiredSize.Height + WindowChrome.GetWindowChrome(window).CaptionHeight;
 			else

@@ -144,10 +144,11 @@ namespace AlbeLix.Helper
 			uint edition = 0b_0;
 
 			//Query system for Operating System information
-			var searcher = new ManagementObjectSearcher(
+			using var searcher = new ManagementObjectSearcher(
 				"SELECT OSArchitecture, Caption, BuildNumber, OperatingSystemSKU, CSDVersion, OSType, OtherTypeDescription, Version FROM Win32_OperatingSystem");
 
-			foreach (var queryObj in searcher.Get().Cast<ManagementObject>())
+			using var results = searcher.Get();
+			foreach (var queryObj in results.Cast<ManagementObject>())
 			{
 				result.Revision = queryObj["OtherTypeDescription"] != null ? queryObj["OtherTypeDescription"].ToString() : null;
 				result.PlatformVersion = queryObj["Version"].ToString();
@@ -159,6 +160,7 @@ namespace AlbeLix.Helper
 				// The WMI property is a boxed uint32, so this direct cast relies on that type.
 				edition = (uint)queryObj["OperatingSystemSKU"];
 				result.OsArchitecture = queryObj["OSArchitecture"].ToString();
+				queryObj.Dispose();
 			}
 
 			result.Edition = GetEdition(edition);

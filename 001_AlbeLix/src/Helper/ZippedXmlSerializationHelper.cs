@@ -21,7 +21,7 @@ namespace AlbeLix.Helper
             {
                 using (var zipStream = new ZipOutputStream(memoryStream))
                 {
-                    using (var myZip = new FileStream(zip, FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite))
+                    using (var myZip = new FileStream(zip, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
                     {
                         if (password != null)
                             zipStream.Password = password;

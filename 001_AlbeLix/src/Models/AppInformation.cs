@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace AlbeLix.Models {
   public class AppInformation {
-    public Dictionary<string, string> AdditionalParameters { get; } = new Dictionary<string, string>();
+    public Dictionary<string, string> AdditionalParameters { get; private set; } = new Dictionary<string, string>();
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private Purpose _purpose;
 
@@ -61,9 +61,9 @@ namespace AlbeLix.Models {
     }
 
     public AppInformation DeepCopy() {
-      // Shallow copy shares AdditionalParameters with the original; only Features is copied
-      // separately.
+      // AdditionalParameters and Features are copied separately; the rest are values and strings.
       var clone = (AppInformation)MemberwiseClone();
+      clone.AdditionalParameters = new Dictionary<string, string>(AdditionalParameters);
       // Throws if Features was set to null.
       clone.Features = Features.DeepCopy();
       return clone;

@@ -41,9 +41,10 @@ namespace AlbeLix.Models {
       lock (Lock) {
         if (File.Exists(filePath)) {
           var settings = Helper.SerializationHelper.JsonDeserializeFromFile<BaseSettings>(filePath);
-          // Throws if deserialization returns null, unlike the generic overload, which checks for
-          // it.
-          settings.SettingsPath = filePath;
+          if (settings != null) {
+            settings.SettingsPath = filePath;
+          }
+
           return settings;
         }
 

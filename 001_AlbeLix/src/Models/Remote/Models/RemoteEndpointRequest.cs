@@ -60,13 +60,13 @@ namespace AlbeLix.Models.Remote.Models
 
 		public override int GetHashCode()
 		{
-			// Seed 13, factor 7. Empty or whitespace strings and null Values add nothing, and
+			// Seed 13, factor 7. Like Equals it leaves out the access token and hashes the values
+			// by content in any order. Empty or whitespace routes and null Values add nothing, and
 			// overflow wraps because arithmetic is unchecked by default.
 			int hashCode = 13;
 
 			if (!string.IsNullOrWhiteSpace(this.Route)) hashCode = hashCode * 7 + this.Route.GetHashCode();
-			if (!string.IsNullOrWhiteSpace(this.AccessToken)) hashCode = hashCode * 7 + this.AccessToken.GetHashCode();
-			if (this.Values != null) hashCode = hashCode * 7 + this.Values.GetHashCode();
+			if (this.Values != null) hashCode = hashCode * 7 + this.Values.Aggregate(0, (h, v) => h ^ (v.Key.GetHashCode() * 31 + (v.Value?.GetHashCode() ?? 0)));
 
 			return hashCode;
 		}
