@@ -38,7 +38,7 @@ namespace LanleTor
                 {
                     try
                     {
-                        urlWhiteListDefault = JsonConvert.DeserializeObject<HashSet<WhiteListEntry>>(res);
+                        urlWhiteListDefault = JsonConvert.DeserializeObject<HashSet<WhiteListEntry>>(res) ?? new HashSet<WhiteListEntry>();
                         var breakvalue = true;
                         while (breakvalue)
                         {

@@ -25,10 +25,12 @@ namespace LanleTor.BaseObjects
         public static float[] GetDPI()
         {
             float dpiX, dpiY;
-            Graphics graphics = Graphics.FromImage(new Bitmap(1, 1));
+            Bitmap bitmap = new Bitmap(1, 1);
+            Graphics graphics = Graphics.FromImage(bitmap);
             dpiX = graphics.DpiX / 96;
             dpiY = graphics.DpiY / 96;
             graphics.Dispose();
+            bitmap.Dispose();
             return new float[] { dpiX, dpiY };
         }
 

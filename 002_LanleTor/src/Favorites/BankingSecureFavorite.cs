@@ -99,7 +99,10 @@ namespace LanleTor.Favorites
                 }
                 if (favicon != null)
                 {
-                    img = GraphicsHelper.BitmapToWPFBitmap(GraphicsHelper.ByteArrayToBitmap(favicon));
+                    using (Bitmap bitmap = GraphicsHelper.ByteArrayToBitmap(favicon))
+                    {
+                        img = GraphicsHelper.BitmapToWPFBitmap(bitmap);
+                    }
                 }
 
             }catch(Exception)

@@ -98,13 +98,12 @@ namespace LanleTor.Favorites {
         }
 
         /// <summary>
-        /// Stores the given list as it is; a null list is replaced by an empty one on the next
-        /// read.
+        /// Stores the given list as it is; a null list is replaced by an empty one.
         /// </summary>
         public void SetFavorites(List<BankingSecureFavorite> favorites)
         {
             {
-                Favorites = favorites;
+                Favorites = favorites ?? new List<BankingSecureFavorite>();
             }
         }
 
@@ -252,8 +251,9 @@ namespace LanleTor.Favorites {
         {
         }
         /// <summary>
-        /// Fills the thumbnail and icon text fields from the image bytes and clears the decrypted
-        /// flag. Name, url, position and date are left as they are.
+        /// Encrypts name, url, position and date and fills the thumbnail and icon text fields with
+        /// the encrypted image bytes, then clears the decrypted flag. Entries not decrypted are
+        /// already in stored form and are left as they are.
         /// </summary>
         public bool Encrypt()
         {
@@ -266,21 +266,36 @@ namespace LanleTor.Favorites {
                 decrypted = false;
                 return true;
             }
+            if (!decrypted)
+            {
+                return true;
+            }
+
+            string usersalt = SecureContainer.GetSalt();
+            string masterpassword = SecureContainer.GetMasterPassword()?.ToString();
+            if (string.IsNullOrWhiteSpace(masterpassword))
+            {
+                return false;
+            }
 
             for (int i = 0; i < Favorites.Count; i++)
             {
                 BankingSecureFavorite fav = Favorites[i];
+                fav.name = Rijndael.Encrypt(fav.name, masterpassword, usersalt);
+                fav.url = Rijndael.Encrypt(fav.url, masterpassword, usersalt);
+                fav.position = Rijndael.Encrypt(fav.position, masterpassword, usersalt);
+                fav.creationDate = Rijndael.Encrypt(fav.creationDate, masterpassword, usersalt);
 
                 if (fav.thumbnail != null)
                 {
                     string stringVal = GeneralHelper.GetBytesToString(fav.thumbnail);
-                    fav.thumbnailEnc = stringVal;
+                    fav.thumbnailEnc = Rijndael.Encrypt(stringVal, masterpassword, usersalt);
                 }
 
                 if (fav.favicon != null)
                 {
                     string stringVal = GeneralHelper.GetBytesToString(fav.favicon);
-                    fav.faviconEnc = stringVal;
+                    fav.faviconEnc = Rijndael.Encrypt(stringVal, masterpassword, usersalt);
                 }
 
             }

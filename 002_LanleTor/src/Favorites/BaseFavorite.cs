@@ -55,7 +55,10 @@ namespace LanleTor.Favorites
             {
                 if (thumbnail != null)
                 {
-                    image = GraphicsHelper.BitmapToWPFBitmap(GraphicsHelper.ByteArrayToBitmap(thumbnail));
+                    using (System.Drawing.Bitmap bitmap = GraphicsHelper.ByteArrayToBitmap(thumbnail))
+                    {
+                        image = GraphicsHelper.BitmapToWPFBitmap(bitmap);
+                    }
                 }
             }
             catch (Exception)

@@ -110,9 +110,16 @@ namespace LanleTor.Favorites
             BitmapImage image = null;
             try
             {
+                if (thumbnail == null && thumbnailEnc != null)
+                {
+                    thumbnail = GeneralHelper.GetStringToBytes(Base64.GetStringFromBase64(thumbnailEnc));
+                }
                 if (thumbnail != null)
                 {
-                    image = GraphicsHelper.BitmapToWPFBitmap(GraphicsHelper.ByteArrayToBitmap(thumbnail));
+                    using (Bitmap bitmap = GraphicsHelper.ByteArrayToBitmap(thumbnail))
+                    {
+                        image = GraphicsHelper.BitmapToWPFBitmap(bitmap);
+                    }
                 }
             }
             catch(Exception)
@@ -173,7 +180,10 @@ namespace LanleTor.Favorites
                     faviconEnc = Base64.GetBase64(loadFavIcon());
                 }
                 if (faviconEnc != null) { 
-                    image=GraphicsHelper.BitmapToWPFBitmap(GraphicsHelper.ByteArrayToBitmap(GeneralHelper.GetStringToBytes(Base64.GetStringFromBase64(faviconEnc))));
+                    using (Bitmap bitmap = GraphicsHelper.ByteArrayToBitmap(GeneralHelper.GetStringToBytes(Base64.GetStringFromBase64(faviconEnc))))
+                    {
+                        image = GraphicsHelper.BitmapToWPFBitmap(bitmap);
+                    }
                 }
             }
             catch(Exception)

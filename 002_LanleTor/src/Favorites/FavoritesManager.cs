@@ -61,8 +61,11 @@ namespace LanleTor.Favorites
             lock (lockObj)
             {
                 // Clears the old list before swapping, so anyone still holding the old reference
-                // sees it empty.
-                _Favorites.Clear();
+                // sees it empty; the list given back itself is kept.
+                if (_Favorites != favorites)
+                {
+                    _Favorites.Clear();
+                }
                 _Favorites=favorites;
             }
         }

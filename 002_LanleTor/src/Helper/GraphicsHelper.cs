@@ -44,9 +44,10 @@ namespace LanleTor.Helper
                 BitmapEncoder enc = new BmpBitmapEncoder();
                 enc.Frames.Add(BitmapFrame.Create(bitmapimage));
                 enc.Save(outStream);
-                System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(new System.Drawing.Bitmap(outStream));
-
-                return bitmap;
+                using (System.Drawing.Bitmap copy = new System.Drawing.Bitmap(outStream))
+                {
+                    return new System.Drawing.Bitmap(copy);
+                }
             }
         }
      
@@ -107,7 +108,8 @@ namespace LanleTor.Helper
                         colors.Add(pixel);
                     }
                 }
-                if(isThereAnything)
+                // A second colour already decides that the image is not empty.
+                if(count > 1)
                 {
                     break;
                 }

@@ -7,7 +7,7 @@ namespace LanleTor.SecureHandling
     {
         public static string GetBase64(string value)
         {
-            byte[] bytes = Encoding.Default.GetBytes(value);
+            byte[] bytes = Encoding.UTF8.GetBytes(value);
             return Convert.ToBase64String(bytes);
         }
 

@@ -40,7 +40,7 @@ namespace LanleTor.SecureHandling
                 res += ((char)Convert.ToUInt16(c, 16)).ToString();
             }
 
-            return res.ToLower();
+            return res;
         }
         public static string Sha512(string text)
         {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace LanleTor.SecureHandling
 {
@@ -94,6 +95,10 @@ namespace LanleTor.SecureHandling
             if (HasMasterPassword() && HasUserPassword())
             {
                 string decrypted = Rijndael.Decrypt(GetStringFromSecureString(_masterPassword), Rijndael.Sha512(GetUserPassword().ToString()), GetSalt());
+                if (decrypted == null)
+                {
+                    return null;
+                }
                 foreach (char c in decrypted)
                 {
                     ret.Append(c);
@@ -103,9 +108,11 @@ namespace LanleTor.SecureHandling
             return null;
         }
 
+        // A wrong password can still decrypt with valid padding, so the result must also have the
+        // lowercase hex form StoreMasterPassword gives every stored master.
         public static bool CheckIfPasswordIsCorrect(SecureString userPassword)
         {
-            if (Rijndael.Decrypt(GetStringFromSecureString(_masterPassword), Rijndael.Sha512(GetStringFromSecureString(userPassword)), GetSalt()) == null)
+            if (!Regex.IsMatch(Rijndael.Decrypt(GetStringFromSecureString(_masterPassword), Rijndael.Sha512(GetStringFromSecureString(userPassword)), GetSalt()) ?? "", "^[0-9a-f]+$"))
             {
                 return false;
             }
@@ -114,7 +121,7 @@ namespace LanleTor.SecureHandling
         }
         public static bool CheckIfPasswordIsCorrect(string userPassword)
         {
-            if (Rijndael.Decrypt(GetStringFromSecureString(_masterPassword), Rijndael.Sha512(userPassword), GetSalt()) == null)
+            if (!Regex.IsMatch(Rijndael.Decrypt(GetStringFromSecureString(_masterPassword), Rijndael.Sha512(userPassword), GetSalt()) ?? "", "^[0-9a-f]+$"))
             {
                 return false;
             }
@@ -158,9 +165,12 @@ namespace LanleTor.SecureHandling
         {
             if (GetUserPassword().ToString().Equals(userpassword))
             {
-                string mastertemp = GetMasterPassword().ToString();
+                // GetMasterPassword gives the stored base-and-hex form, which StoreMasterPassword
+                // would encode once more.
+                string mastertemp = Rijndael.ConvertBackFromBaseAndHex(GetMasterPassword().ToString());
                 StoreUserPassword(newUserPassword);
                 StoreMasterPassword(mastertemp);
+                return true;
             }
             return false;
         }
@@ -209,8 +219,15 @@ namespace LanleTor.SecureHandling
         {
             if (value == null)
                 return null;
-            else
-                return Marshal.PtrToStringBSTR(Marshal.SecureStringToBSTR(value));
+            IntPtr bstr = Marshal.SecureStringToBSTR(value);
+            try
+            {
+                return Marshal.PtrToStringBSTR(bstr);
+            }
+            finally
+            {
+                Marshal.ZeroFreeBSTR(bstr);
+            }
         }
 
         public static bool CompareSecureStrings(SecureString ss1, SecureString ss2)

@@ -56,7 +56,7 @@ namespace BrowserSubProcess.SecureHandling
                 var str = hex.Substring(i * 2, 2);
                 output += ((char)Convert.ToUInt16(str, 16)).ToString();
             }
-            return output.ToLower();
+            return output;
         }
 
 

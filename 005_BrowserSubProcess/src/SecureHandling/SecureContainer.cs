@@ -114,11 +114,13 @@ namespace BrowserSubProcess.SecureHandling
 
         public static StringBuilder GetMasterPassword()
         {
-            if (SecureContainer.HasMasterPassword() && SecureContainer.HasUserPassword())
+            if (SecureContainer.HasMasterPassword() && SecureContainer.GetUserPassword() != null)
             {
                 // The key is the SHA-512 text of the decrypted user password. Changing the user
-                // password therefore leaves the stored master unreadable.
+                // password therefore leaves the stored master unreadable, and null is returned.
                 string c = Rijndael.Decrypt(GetStringFromSecureString(_masterPassword), Rijndael.Sha512(GetUserPassword().ToString()), getSalt());
+                if (c == null)
+                    return null;
                 StringBuilder sb = new StringBuilder();
                 foreach (char g in c)
                 {
