@@ -593,7 +593,7 @@ namespace BrowserSubProcess
 
         public ChromiumWebBrowser createTabAndSendItToWPF(string url, WebBrowserWrapper.BrowserType type, bool selected, ChromiumWebBrowser browserToUse = null)
         {
-            string id = Helper.GetBase64(Helper.Sha512(DateTime.Now.Ticks.ToString()));
+            string id = Helper.GetBase64(Helper.Sha512(Guid.NewGuid().ToString()));
             ChromiumWebBrowser browser = getInstance().addTab(url, type, id, selected, browserToUse);
             getInstance().sendAddTab(id, url, selected, type);
             return browser;

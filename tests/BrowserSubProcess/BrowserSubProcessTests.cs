@@ -8,7 +8,9 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using BrowserSubProcess;
+using BrowserSubProcess.EventHandler;
 using BrowserSubProcess.SecureHandling;
+using CefSharp;
 using LanleTor;
 using LanleTor.CommunicationHandling;
 using Newtonsoft.Json;
@@ -203,6 +205,14 @@ namespace Tests.BrowserSubProcess
             key = Global.whitelistErrorHashes.Last(x => x.Value == blocked).Key;
             Assert.True(Load(key + "_/", Type.closetab, x => (string)x.keyValues["tabId"] == "bank2"));
             Assert.False(BrowserWrapperHandling.browserContains("bank2"));
+
+            // A check that throws (here on an entry without a domain) keeps the site blocked.
+            NewTab("bank3", p.Site + "start", true);
+            WhitelistGlobal.currentWhiteList.Add(new WhiteListEntry { url = "no domain" });
+            mark = p.Mark;
+            p.Send(Type.load, new Dictionary<string, object> { { "url", blocked } });
+            Assert.Null(p.Expect(mark, Type.addressUrlChanged, x => SubProcessFixture.Decode(x.keyValues["address"]) == blocked, 40));
+            WhitelistGlobal.ResetWhiteList();
         }
 
         [Fact]
@@ -219,7 +229,7 @@ namespace Tests.BrowserSubProcess
             Assert.StartsWith("data:text/html", tab.getBrowser().Address);
 
             p.Send(Type.setBankingMode, new Dictionary<string, object> { { "bankingmode", true } });
-            Assert.True(Load("some words", Type.addressUrlChanged, x => SubProcessFixture.Decode(x.keyValues["address"]) == p.Site + "search?q=some words"));
+            Assert.True(Load("some words", Type.addressUrlChanged, x => SubProcessFixture.Decode(x.keyValues["address"]) == p.Site + "search?q=some%20words"));
         }
 
         [Fact]
@@ -260,6 +270,58 @@ namespace Tests.BrowserSubProcess
             Assert.False((bool)added.keyValues["select"]);
             Assert.Equal(WebBrowserWrapper.BrowserType.quota, BrowserWrapperHandling.getBrowser(SubProcessFixture.Decode(added.keyValues["id"])).browserType);
             Assert.Same(selected, BrowserWrapperHandling.getSelectedBrowser());
+        }
+
+        [Fact]
+        public void EscapeLeavesPageFullscreen()
+        {
+            var browser = NewTab("full", p.Site + "start", false).getBrowser();
+            browser.DisplayHandler.OnFullscreenModeChange(browser, browser.GetBrowser(), true);
+            Assert.True(Program.mainForm.isFullscreen);
+            int mark = p.Mark;
+            Assert.True(browser.KeyboardHandler.OnKeyEvent(browser, browser.GetBrowser(), KeyType.RawKeyDown, 27, 27, CefEventFlags.None, false));
+            Assert.False(Program.mainForm.isFullscreen);
+            Assert.NotNull(p.Expect(mark, Type.setFullScreen, x => !(bool)x.keyValues["fullscreen"]));
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task CookieCollectorHandsOnTheVisitedCookies()
+        {
+            var collector = new CookieCollector();
+            bool delete = false;
+            collector.Visit(new CefSharp.Cookie { Name = "a", Value = "1" }, 0, 2, ref delete);
+            collector.Visit(new CefSharp.Cookie { Name = "b", Value = "2" }, 1, 2, ref delete);
+            collector.Dispose();
+            Assert.Equal("a=1; b=2", CookieCollector.GetCookieHeader(await collector.Task));
+
+            var none = new CookieCollector();
+            none.Dispose();
+            Assert.True(none.Task.IsCompleted);
+            Assert.Empty(await none.Task);
+        }
+
+        class Response : IResponse
+        {
+            public int StatusCode { get; set; }
+            public string StatusText { get; set; }
+            public string MimeType { get; set; }
+            public System.Collections.Specialized.NameValueCollection Headers { get; set; }
+        }
+
+        [Fact]
+        public void ResourceHandlerAnswersWithTheGivenContent()
+        {
+            IResourceHandler handler = new ResourceHandler { Stream = new MemoryStream(Encoding.UTF8.GetBytes("body")), StatusCode = 404, StatusText = "Not Found", MimeType = "text/plain" };
+            var response = new Response();
+            handler.GetResponseHeaders(response, out long length, out string redirect);
+            Assert.Equal(4, length);
+            Assert.Equal(404, response.StatusCode);
+            Assert.Equal("text/plain", response.MimeType);
+            byte[] buffer = new byte[16];
+            var dataOut = new MemoryStream(buffer);
+            Assert.True(handler.Read(dataOut, out int read, null));
+            Assert.Equal(4, dataOut.Position);
+            Assert.Equal("body", Encoding.UTF8.GetString(buffer, 0, read));
         }
     }
 }

@@ -14,6 +14,7 @@ namespace BrowserSubProcess.EventHandler
     {
         private bool IsBusy = false;
         Stopwatch _exitStopWatch;
+        private readonly object watchLock = new object();
 
         public BrowserLoadHandler()
         {
@@ -63,24 +64,31 @@ namespace BrowserSubProcess.EventHandler
                 {
                     if (browserControl.IsLoading)
                     {
-                        if (IsBusy)
+                        // One watcher at a time; it keeps its own reference to the stopwatch,
+                        // since a stop event or another watcher may drop the shared one.
+                        Stopwatch watch;
+                        lock (watchLock)
                         {
-                            return;
-                        }
-                        IsBusy = true;
+                            if (IsBusy)
+                            {
+                                return;
+                            }
+                            IsBusy = true;
 
-                        if (_exitStopWatch == null)
-                        {
-                            _exitStopWatch = new Stopwatch();
-                        }
-                        if (!_exitStopWatch.IsRunning)
-                        {
-                            _exitStopWatch.Start();
+                            if (_exitStopWatch == null)
+                            {
+                                _exitStopWatch = new Stopwatch();
+                            }
+                            watch = _exitStopWatch;
+                            if (!watch.IsRunning)
+                            {
+                                watch.Start();
+                            }
                         }
 
                         // Busy-waits in 1 ms steps until the timeout elapses or a stop event
                         // resets the stopwatch; e.g. a 30 second timeout polls about 30000 times.
-                        while (_exitStopWatch.IsRunning && _exitStopWatch.Elapsed < TimeSpan.FromSeconds(Global.connectionTimeoutInSeconds))
+                        while (watch.IsRunning && watch.Elapsed < TimeSpan.FromSeconds(Global.connectionTimeoutInSeconds))
                         {
                             Thread.Sleep(1);
                         }
@@ -88,7 +96,7 @@ namespace BrowserSubProcess.EventHandler
 
                         // Still running means no stop event came in time, so the load is treated
                         // as failed.
-                        if (_exitStopWatch.IsRunning)
+                        if (watch.IsRunning)
                         {
                             try
                             {
@@ -97,7 +105,7 @@ namespace BrowserSubProcess.EventHandler
                                     // A synthetic ConnectionFailed error is routed through
                                     // OnLoadError so the timeout shows the same no-connection
                                     // page.
-                                    LoadErrorEventArgs f = new LoadErrorEventArgs(browserControl.GetBrowser(), browserControl.GetFocusedFrame(), CefErrorCode.ConnectionFailed, "No connection could be established", browserControl.Address);
+                                    LoadErrorEventArgs f = new LoadErrorEventArgs(browserControl.GetBrowser(), browserControl.GetBrowser().MainFrame, CefErrorCode.ConnectionFailed, "No connection could be established", browserControl.Address);
                                     OnLoadError(browserControl, f);
                                 }
                             }
@@ -107,7 +115,7 @@ namespace BrowserSubProcess.EventHandler
                             finally
                             {
                                 // The stopwatch is dropped so the next load starts a fresh one.
-                                _exitStopWatch.Reset();
+                                watch.Reset();
                                 _exitStopWatch = null;
                             }
                         }
@@ -116,11 +124,12 @@ namespace BrowserSubProcess.EventHandler
                     }
                     // A not-loading event stops a pending watcher by resetting its stopwatch,
                     // which ends its wait loop.
-                    if (_exitStopWatch != null)
+                    Stopwatch pending = _exitStopWatch;
+                    if (pending != null)
                     {
-                        if (_exitStopWatch.IsRunning)
+                        if (pending.IsRunning)
                         {
-                            _exitStopWatch.Reset();
+                            pending.Reset();
                         }
                         IsBusy = false;
                     }

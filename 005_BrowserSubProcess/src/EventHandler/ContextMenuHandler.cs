@@ -111,7 +111,8 @@ namespace BrowserSubProcess.EventHandler
 
                 if(commandId == (CefMenuCommand)CopyLinkAddress)
                 {
-                    Clipboard.SetText(parameters.LinkUrl);
+                    // The clipboard needs the STA UI thread, not the CEF thread this runs on.
+                    Program.mainForm.Invoke(new Action(() => Clipboard.SetText(parameters.LinkUrl)));
                 }
 
                 if (commandId == (CefMenuCommand)Copy)
@@ -129,8 +130,9 @@ namespace BrowserSubProcess.EventHandler
                     browser.Print();
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Program.Log.Error("error on context menu command:", e);
             }
 
             //Return false to allow the menu to hide properly

@@ -103,6 +103,7 @@ namespace BrowserSubProcess.EventHandler
             // Escape key-down is always reported as handled, so the page never receives it.
             if (type == KeyType.RawKeyDown && windowsKeyCode == 27)
             {
+                escdown = true;
                 if (Program.mainForm.isFullscreen && escdown)
                 {
                     Program.mainForm.Invoke((Action)(() =>
@@ -133,7 +134,7 @@ namespace BrowserSubProcess.EventHandler
 
         /// <summary>
         /// URL fallback order: the typed URL, then the browser's last URL, then the request URL.
-        /// The text replaces the placeholder in the search engine template.
+        /// The text, escaped, replaces the placeholder in the search engine template.
         /// </summary>
         private void doSearch(IWebBrowser browserControl, IRequest request)
         {
@@ -147,7 +148,7 @@ namespace BrowserSubProcess.EventHandler
             {
                 url = request.Url;
             }
-            string s2 = Global.defaultSearchEngineUrl.Replace(Global.defaultSearchEngineReplacer, url);
+            string s2 = Global.defaultSearchEngineUrl.Replace(Global.defaultSearchEngineReplacer, Uri.EscapeDataString(url));
             browserControl.Stop();
             // Loads 500 ms later on another thread, after Stop and after this callback has
             // returned.
@@ -372,7 +373,8 @@ namespace BrowserSubProcess.EventHandler
                 sfd.Title = "Save File as";
                 sfd.InitialDirectory = Global.defaultDownloadLocation+"\\";
                 sfd.FileName = downloadItem.SuggestedFileName;
-                if (sfd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                // The dialog needs the STA UI thread, not the CEF thread this runs on.
+                if ((System.Windows.Forms.DialogResult)Program.mainForm.Invoke(new Func<System.Windows.Forms.DialogResult>(() => sfd.ShowDialog())) == System.Windows.Forms.DialogResult.OK)
                 {
                     FileInfo fi = new FileInfo(sfd.FileName);
                     downloadItem.SuggestedFileName = fi.Name;
@@ -496,7 +498,7 @@ namespace BrowserSubProcess.EventHandler
             // count is zero-based, so the task completes on the last visited cookie.
             if (count==total-1)
             {
-                _source.SetResult(cookies);
+                _source.SetResult(new List<Cookie>(bufferedCookies));
             }
             return true;
         }
@@ -528,6 +530,8 @@ namespace BrowserSubProcess.EventHandler
 
         public void Dispose()
         {
+            // With no cookies Visit never runs, so the task completes here, empty.
+            _source.TrySetResult(new List<Cookie>());
             this.cookies.Clear();
             this.bufferedCookies.Clear();
         }

@@ -166,9 +166,9 @@ namespace BrowserSubProcess.EventHandler
                     }
                     else if (GeneralHelper.GetDomain(request.Url) == null)
                     {
-                        // Input without a domain is sent to the search engine by putting it in
-                        // place of the replacer token.
-                        String newurl = Global.defaultSearchEngineUrl.Replace(Global.defaultSearchEngineReplacer, request.Url);
+                        // Input without a domain is sent to the search engine by putting it,
+                        // escaped, in place of the replacer token.
+                        String newurl = Global.defaultSearchEngineUrl.Replace(Global.defaultSearchEngineReplacer, Uri.EscapeDataString(request.Url));
                         Thread worker2 = new Thread(() =>
                         {
                             chromiumWebBrowser.GetBrowser().StopLoad();
@@ -182,6 +182,8 @@ namespace BrowserSubProcess.EventHandler
             catch(Exception e)
             {
                 Program.Log.Error("error on requesthandler:", e);
+                // In banking mode a check that fails blocks the navigation.
+                return Global.bankingmode;
             }
             return false;
         }

@@ -9,7 +9,8 @@ using CefSharp.Callback;
 namespace BrowserSubProcess.EventHandler
 {
     /// <summary>
-    /// Response from an in-memory stream; with stream unset it reports zero length and no data.
+    /// Response from the Stream, StatusCode, StatusText and MimeType a caller sets; with Stream unset
+    /// it reports zero length and no data.
     /// </summary>
     class ResourceHandler : IResourceHandler, IDisposable
     {
@@ -32,13 +33,12 @@ namespace BrowserSubProcess.EventHandler
 
         void IResourceHandler.GetResponseHeaders(IResponse response, out long responseLength, out string redirectUrl)
         {
-            // stream is never assigned here, so the length is 0 and Read returns false at once.
-            responseLength = stream == null ? 0 : stream.Length;
+            responseLength = Stream == null ? 0 : Stream.Length;
             redirectUrl = null;
 
-            response.StatusCode = (int)HttpStatusCode.OK;
-            response.StatusText = "OK";
-            response.MimeType = mimeType;
+            response.StatusCode = StatusCode;
+            response.StatusText = StatusText;
+            response.MimeType = MimeType;
         }
 
         public bool Open(IRequest request, out bool handleRequest, ICallback callback)
@@ -54,22 +54,18 @@ namespace BrowserSubProcess.EventHandler
             return false;
         }
 
-        private string mimeType;
-        private MemoryStream stream;
-
         public bool Read(Stream dataOut, out int bytesRead, IResourceReadCallback callback)
         {
-            if (stream == null)
+            if (Stream == null)
             {
                 bytesRead = 0;
                 return false;
             }
 
-            // The buffer matches dataOut's capacity; the whole buffer is written even when fewer
-            // bytes were read.
+            // The buffer matches dataOut's capacity; only the bytes read are written.
             var buffer = new byte[dataOut.Length];
-            bytesRead = stream.Read(buffer, 0, buffer.Length);
-            dataOut.Write(buffer, 0, buffer.Length);
+            bytesRead = Stream.Read(buffer, 0, buffer.Length);
+            dataOut.Write(buffer, 0, bytesRead);
 
             return bytesRead > 0;
         }
@@ -78,15 +74,15 @@ namespace BrowserSubProcess.EventHandler
         {
             callback.Dispose();
 
-            if (stream == null)
+            if (Stream == null)
             {
                 bytesRead = 0;
                 return false;
             }
            
             var buffer = new byte[dataOut.Length];
-            bytesRead = stream.Read(buffer, 0, buffer.Length);
-            dataOut.Write(buffer, 0, buffer.Length);
+            bytesRead = Stream.Read(buffer, 0, buffer.Length);
+            dataOut.Write(buffer, 0, bytesRead);
 
             return bytesRead > 0;
         }
