@@ -1,7 +1,7 @@
 using System.Globalization;
 
 namespace AlbeLix.ValidationRules {
-  public class NoRule : ZenreRo {
+  public class NoRule : BaseValidationRule {
     /// <summary>
     /// Always passes; useful as a placeholder where a rule is required.
     /// </summary>

@@ -1,7 +1,7 @@
 using System.Globalization;
 
 namespace AlbeLix.ValidationRules {
-  public class NotNullOrWhitespaceRule : ZenreRo {
+  public class NotNullOrWhitespaceRule : BaseValidationRule {
     protected override bool IsValid(object value, CultureInfo cultureInfo = null) { 
       // Non-string values, including null, fail.
       if (!(value is string))

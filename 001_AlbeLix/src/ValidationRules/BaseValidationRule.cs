@@ -5,7 +5,7 @@ namespace AlbeLix.ValidationRules {
   /// <summary>
   /// Base for WPF rules that only need a yes-or-no check; a failure reports ErrorMessage.
   /// </summary>
-  public abstract class ZenreRo : ValidationRule {
+  public abstract class BaseValidationRule : ValidationRule {
     public string ErrorMessage { get; set; }
 
     protected abstract bool IsValid(object value, CultureInfo cultureInfo = null);
