@@ -17,8 +17,7 @@ public class GridLengthConverter : IValueConverter
         double smallerWidth = (double)value;
         // A GridLength built from a double uses the pixel unit, so star and auto sizes cannot come
         // out of this.
-        GridLength gridLength = new GridLength(smallerWidth);
-        return gridLength;
+        return new GridLength(smallerWidth);
     }
 
     /// <inheritdoc />

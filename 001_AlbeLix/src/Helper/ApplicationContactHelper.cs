@@ -93,9 +93,7 @@ namespace AlbeLix.Helper
 
             var base64Encoded = StringHelper.Base64Encode(jsonString);
 
-            var urlEncoded = Uri.EscapeDataString(base64Encoded);
-
-            return urlEncoded;
+            return Uri.EscapeDataString(base64Encoded);
 
         }
     }

@@ -24,8 +24,7 @@ namespace AlbeLix.Helper
             var assembly = Assembly.GetEntryAssembly();
             if (assembly == null)
             {
-                string path = AppDomain.CurrentDomain.BaseDirectory;
-                return path;
+                return AppDomain.CurrentDomain.BaseDirectory;
             }
             return Path.GetDirectoryName(assembly.Location);
 
@@ -219,8 +218,7 @@ namespace AlbeLix.Helper
             {
                 using var key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, view);
                 using var keySw = key.OpenSubKey(_registryEntryUninstall, write);
-                var programkey = keySw?.OpenSubKey(id, write);
-                return programkey;
+                return keySw?.OpenSubKey(id, write);
             }
             catch (Exception e)
             {

@@ -84,9 +84,7 @@ namespace AlbeLix.Helper
 			EnumDisplayMonitors(NullHandleRef, IntPtr.Zero, enumCallBack, IntPtr.Zero);
 
 			// Copies into a new list so callers never share the callback's ArrayList.
-			var monitors = new List<Monitor>(cb.Monitors.Cast<Monitor>());
-
-			return monitors;
+			return new List<Monitor>(cb.Monitors.Cast<Monitor>());
 		}
 
 		/// <summary>

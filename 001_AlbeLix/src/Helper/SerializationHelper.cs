@@ -104,9 +104,7 @@ public static class SerializationHelper
     {
         // Default System.Text.Json options apply: public properties only, names unchanged, no
         // indentation.
-        string json = JsonSerializer.Serialize(obj);
-
-        return json;
+        return JsonSerializer.Serialize(obj);
     }
 
     /// <summary>
@@ -119,8 +117,7 @@ public static class SerializationHelper
     {
         // A JSON "null" literal returns default(T) rather than throwing; malformed JSON throws
         // JsonException.
-        T obj = JsonSerializer.Deserialize<T>(jsonString);
-        return obj;
+        return JsonSerializer.Deserialize<T>(jsonString);
     }
 
     /// <summary>

@@ -64,9 +64,6 @@ namespace AlbeLix.Helper
             if (string.IsNullOrWhiteSpace(name))
                 return null;
 
-            T storedResult = default(T);
-
-
             // Open the ZIP file
             using (var fileStream = new FileStream(zip, FileMode.Open, FileAccess.Read, FileShare.Read)) {
 
@@ -95,14 +92,13 @@ namespace AlbeLix.Helper
                             zipFile.GetInputStream(zipEntry).CopyTo(memoryStream);
                             var json = Encoding.UTF8.GetString(memoryStream.ToArray());
 
-                            var result = JsonSerializer.Deserialize<T>(json);
-                            return result;
+                            return JsonSerializer.Deserialize<T>(json);
                         }
                     }
                 }
             }
 
-            return storedResult;
+            return default(T);
         }
     }
 }
