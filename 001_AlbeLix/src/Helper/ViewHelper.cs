@@ -199,7 +199,7 @@ namespace AlbeLix.Helper
                     if (child is FrameworkElement frameworkElement && frameworkElement.Name == childName)
                     {
                         // if the child's name is of the request name
-                        foundChild = (T)child;
+                        foundChild = childType;
                         break;
                     }
 
@@ -210,7 +210,7 @@ namespace AlbeLix.Helper
                 else
                 {
                     // child element found.
-                    foundChild = (T)child;
+                    foundChild = childType;
                     break;
                 }
             }
