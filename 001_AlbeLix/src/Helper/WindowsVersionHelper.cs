@@ -141,7 +141,7 @@ namespace AlbeLix.Helper
 		private static OperatingSystemDetails ReadManagementObject()
 		{
 			var result = new OperatingSystemDetails();
-			uint edition = 0b_0;
+			uint edition = 0;
 
 			//Query system for Operating System information
 			using var searcher = new ManagementObjectSearcher(
