@@ -22,8 +22,7 @@ namespace LanleTor.Helper
         public static Bitmap ByteArrayToBitmap(byte[] byteArrayIn)
         {
             MemoryStream ms = new MemoryStream(byteArrayIn);
-            Bitmap returnImage = (Bitmap)System.Drawing.Image.FromStream(ms);
-            return returnImage;
+            return (Bitmap)System.Drawing.Image.FromStream(ms);
         }
 
         public static BitmapImage BitmapToWPFBitmap(Bitmap bitmap)
@@ -54,8 +53,7 @@ namespace LanleTor.Helper
         public static System.Windows.Media.Brush HexToBrush(string hex)
         {
             BrushConverter conv = new BrushConverter();
-            System.Windows.Media.Brush brush = (System.Windows.Media.Brush)conv.ConvertFromString(hex);
-            return brush;
+            return (System.Windows.Media.Brush)conv.ConvertFromString(hex);
         }
 
         public static bool isEmpty(Bitmap bitmap)
@@ -63,9 +61,6 @@ namespace LanleTor.Helper
             var isThereAnything= false;
 
             List<System.Drawing.Color> colors = new List<System.Drawing.Color>();
-
-            double imageWidth = bitmap.Width;
-            double imageHeight = bitmap.Height;
 
             int count = 0;
             System.Drawing.Color last= System.Drawing.Color.Empty;
@@ -128,8 +123,7 @@ namespace LanleTor.Helper
 
         public static Bitmap ShrinkBitmap(Bitmap bmp, double w, double h)
         {
-            bmp = ResizeMe(bmp, w);
-            return bmp;
+            return ResizeMe(bmp, w);
         }
         private static Bitmap ResizeMe(System.Drawing.Image srcImg, double dblWidth)
         {
