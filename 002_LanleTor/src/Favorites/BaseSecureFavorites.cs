@@ -5,8 +5,8 @@ using LanleTor.Downloads;
 
 namespace LanleTor.Favorites {
     /// <summary>
-    /// Base version of the favorites store. Unlike the banking list, Encrypt here also encrypts
-    /// name, url, position and date.
+    /// Base version of the favorites store. Unlike the banking list, Decrypt here keeps even an
+    /// empty result, and Encrypt first drops entries whose name and url are both null.
     /// </summary>
     public class BaseSecureFavorites : SecureObject {
         protected List<BaseFavorite> Favorites = new List<BaseFavorite>();
