@@ -17,7 +17,7 @@ namespace PrinoTia.View.Factories {
         public static Window GetNewRegistrationWindowInstance(PrinoTiaTypeEnum registrationType) {
             switch (registrationType) {
                 case PrinoTiaTypeEnum.MelvaLio:
-                    return new BrameVelWindow();
+                    return new MelvaLioRegistrationWindow();
                 case PrinoTiaTypeEnum.Default:
                 default:
                     return new DefaultRegistrationWindow();
@@ -31,7 +31,7 @@ namespace PrinoTia.View.Factories {
         public static IRegistrationWindowViewModel GetNewRegistrationWindowViewModel(PrinoTiaTypeEnum registrationType, IMediator mediator) {
             switch (registrationType) {
                 case PrinoTiaTypeEnum.MelvaLio:
-                    return new BrameVelWindowViewModel(mediator);
+                    return new MelvaLioRegistrationWindowViewModel(mediator);
                 case PrinoTiaTypeEnum.Default:
                 default:
                     return new RegistrationWindowViewModel(mediator);

@@ -19,7 +19,7 @@ namespace PrinoTia.ViewModel.Factories {
         public static IRegistrationViewModel GetNewRegistrationViewModel(PrinoTiaTypeEnum registrationType, AppInformation appInformation, ICytaLin logger, IMediator mediator, IRegistrationManager registration) {
             switch (registrationType) {
                 case PrinoTiaTypeEnum.MelvaLio:
-                    return new BrameVelViewModel(appInformation, logger, mediator, registration);
+                    return new MelvaLioRegistrationViewModel(appInformation, logger, mediator, registration);
                 case PrinoTiaTypeEnum.Default:
                 default:
                     return new RegistrationViewModel(appInformation, logger, mediator, registration);

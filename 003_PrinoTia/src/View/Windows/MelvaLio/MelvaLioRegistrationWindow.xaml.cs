@@ -4,7 +4,7 @@ using System.Windows.Controls;
 
 namespace PrinoTia.View.Windows.MelvaLio
 {
-    public partial class BrameVelWindow : Window
+    public partial class MelvaLioRegistrationWindow : Window
     {
         private IRegistrationViewModel _registrationViewModel;
         private IRegistrationWindowViewModel _registrationWindowViewModel;
@@ -12,7 +12,7 @@ namespace PrinoTia.View.Windows.MelvaLio
         /// <summary>
         /// Compose must have run before this constructor or the lookups return null.
         /// </summary>
-        public BrameVelWindow()
+        public MelvaLioRegistrationWindow()
         {
             InitializeComponent();
             _registrationWindowViewModel = PrinoTiaVMContainer.Get<IRegistrationWindowViewModel>();

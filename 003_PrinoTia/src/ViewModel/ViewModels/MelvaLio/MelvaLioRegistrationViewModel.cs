@@ -13,7 +13,7 @@ namespace PrinoTia.ViewModel.ViewModels.MelvaLio {
     /// <summary>
     /// ViewModel for the registration
     /// </summary>
-    public class BrameVelViewModel : RegistrationViewModel {
+    public class MelvaLioRegistrationViewModel : RegistrationViewModel {
 
         private IRegistrationManager _registrationManager;
         private ICytaLin _logger;
@@ -29,7 +29,7 @@ namespace PrinoTia.ViewModel.ViewModels.MelvaLio {
         /// <param name="logger"></param>
         /// <param name="mediator"></param>
         /// <param name="registration"></param>
-        public BrameVelViewModel(AppInformation appInformation, ICytaLin logger, IMediator mediator, IRegistrationManager registration) : base(appInformation, logger, mediator, registration) {
+        public MelvaLioRegistrationViewModel(AppInformation appInformation, ICytaLin logger, IMediator mediator, IRegistrationManager registration) : base(appInformation, logger, mediator, registration) {
             _appInformation = appInformation;
             _logger = logger;
             _mediator = mediator;

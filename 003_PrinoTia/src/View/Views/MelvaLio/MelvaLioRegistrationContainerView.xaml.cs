@@ -4,11 +4,11 @@ using PrinoTia.ViewModel.Interfaces;
 namespace PrinoTia.View.Views.MelvaLio
 {
     /// <summary>
-    /// Interaction logic for BrameVelContainerView.xaml
+    /// Interaction logic for MelvaLioRegistrationContainerView.xaml
     /// </summary>
-    public partial class BrameVelContainerView : UserControl
+    public partial class MelvaLioRegistrationContainerView : UserControl
     {
-        public BrameVelContainerView()
+        public MelvaLioRegistrationContainerView()
         {
             InitializeComponent();
             // Starts bound to the current instance, which is null if none was added yet.

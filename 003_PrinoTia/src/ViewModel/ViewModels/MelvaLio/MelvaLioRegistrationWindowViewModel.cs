@@ -3,11 +3,11 @@ using PrinoTia.ViewModel.Interfaces;
 using PrinoTia.ViewModel.Mediator.Interfaces;
 
 namespace PrinoTia.ViewModel.ViewModels.MelvaLio {
-    internal class BrameVelWindowViewModel : IRegistrationWindowViewModel {
+    internal class MelvaLioRegistrationWindowViewModel : IRegistrationWindowViewModel {
 
         private IMediator _mediator;
 
-        public BrameVelWindowViewModel(IMediator mediator) {
+        public MelvaLioRegistrationWindowViewModel(IMediator mediator) {
             Guard.ThrowIfNull(mediator, nameof(mediator));
             _mediator = mediator;
         }
