@@ -74,8 +74,8 @@ namespace PrinoTia
             var exists = false;
 
             // We can have multiple ViewModels for one Notification Receiver (ex. Error). 
-            foreach (var ibfViewModelAction in _notificationReceiver[type])
-                if (ibfViewModelAction.Equals(callback))
+            foreach (var existingCallback in _notificationReceiver[type])
+                if (existingCallback.Equals(callback))
                     exists = true;
 
             if (!exists)

@@ -10,7 +10,7 @@ namespace PrinoTia.ViewModel.Mediator
     /// </summary>
     public sealed class Mediator : IMediator
     {
-        private readonly IDictionary<string, List<Action<Object>>> PlDict =
+        private readonly IDictionary<string, List<Action<Object>>> _callbacks =
            new Dictionary<string, List<Action<Object>>>();
 
         /// <summary>
@@ -20,16 +20,16 @@ namespace PrinoTia.ViewModel.Mediator
         /// </summary>
         public void Register(string token, Action<object> callback)
         {
-            if (!PlDict.ContainsKey(token))
+            if (!_callbacks.ContainsKey(token))
             {
                 var list = new List<Action<object>>();
                 list.Add(callback);
-                PlDict.Add(token, list);
+                _callbacks.Add(token, list);
             }
             else
             {
                 bool duplicate = false;
-                foreach (Action<object> item in PlDict[token])
+                foreach (Action<object> item in _callbacks[token])
                 {
                     // Delegate equality compares method and target, so a second instance of the same
                     // class still registers its own handler.
@@ -40,7 +40,7 @@ namespace PrinoTia.ViewModel.Mediator
                 }
                 if (!duplicate)
                 {
-                    PlDict[token].Add(callback);
+                    _callbacks[token].Add(callback);
                 }
             }
         }
@@ -50,9 +50,9 @@ namespace PrinoTia.ViewModel.Mediator
         /// </summary>
         public void Unregister(string token, Action<object> callback)
         {
-            if (PlDict.ContainsKey(token))
+            if (_callbacks.ContainsKey(token))
             {
-                PlDict[token].Remove(callback);
+                _callbacks[token].Remove(callback);
             }
         }
 
@@ -67,11 +67,11 @@ namespace PrinoTia.ViewModel.Mediator
         /// </summary>
         public void NotifyColleagues(string token, object args)
         {
-            if (PlDict.ContainsKey(token))
+            if (_callbacks.ContainsKey(token))
             {
                 // If a callback changes this token's list while it runs, the enumeration throws
                 // InvalidOperationException.
-                foreach (Action<object> callback in PlDict[token])
+                foreach (Action<object> callback in _callbacks[token])
                 {
                     callback(args);
                 }
