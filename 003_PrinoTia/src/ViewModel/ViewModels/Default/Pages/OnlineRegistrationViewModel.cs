@@ -154,14 +154,14 @@ namespace PrinoTia.ViewModel.ViewModels.Default.Pages
         /// Writes the backing fields directly, which skips validation and change notification; a
         /// null user leaves all fields empty.
         /// </summary>
-        private void PrefillUserInformation(Model.Models.User _user)
+        private void PrefillUserInformation(Model.Models.User user)
         {
-            if (_user == null)
+            if (user == null)
                 return;
 
-            _email = _user.Email;
-            _firstName = _user.FirstName;
-            _lastName = _user.LastName;
+            _email = user.Email;
+            _firstName = user.FirstName;
+            _lastName = user.LastName;
         }
        
         private void ShowUnlockKeyView(object obj)
