@@ -158,7 +158,7 @@ namespace BankingBrowser.View.Controls
 
                 // A favorite is flagged as not safe unless the URL is rated exactly as safe. The
                 // third Favorite argument takes that negated flag.
-                bool issafe = GeneralHelper.UrlIsSafe(givenurl) == LanleTor.GeneralHelper.sitetype.safe ? true : false;
+                bool issafe = GeneralHelper.UrlIsSafe(givenurl) == LanleTor.GeneralHelper.sitetype.safe;
                 Favorite tofav = new Favorite(BankingBrowser.ViewModel.ViewModels.MainViewModel.thisInstance.SelectedItem.TabText, givenurl, !issafe);
 
                 bool added = FavoritesManager.AddFavorite(tofav);
@@ -675,7 +675,7 @@ namespace BankingBrowser.View.Controls
                 // the state again.
                 for (int i = 0; i < MainViewModel.thisInstance.Items.Count; i++)
                 {
-                    BankingBrowser.View.Controls.MenuBarControl menu = (BankingBrowser.View.Controls.MenuBarControl)MainViewModel.thisInstance.getMenuBar(MainViewModel.thisInstance.Items[i]);
+                    BankingBrowser.View.Controls.MenuBarControl menu = MainViewModel.thisInstance.getMenuBar(MainViewModel.thisInstance.Items[i]);
                     if (menu != this)
                     {
                         Application.Current.Dispatcher.Invoke(() =>

@@ -77,7 +77,7 @@ namespace BankingBrowser.View.Windows {
 
 				for (int i = 0; i < App.Settings.whiteList.Count; i++) {
 					WhiteListEntry wle = App.Settings.whiteList[i];
-					StackPanel p = (StackPanel)(System.Windows.Media.VisualTreeHelper.GetParent(wle) as StackPanel);
+					StackPanel p = System.Windows.Media.VisualTreeHelper.GetParent(wle) as StackPanel;
 					if (p != null) {
 						p.Children.Remove(wle);
 					}

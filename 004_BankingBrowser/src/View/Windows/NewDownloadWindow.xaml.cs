@@ -92,10 +92,10 @@ namespace BankingBrowser.View.Windows
 							break;
 						}
 					}
-					Application.Current.Dispatcher.Invoke((Action)(() =>
+					Application.Current.Dispatcher.Invoke(() =>
 					{
 						this.Close();
-					}));
+					});
 				}
 				catch (Exception)
 				{

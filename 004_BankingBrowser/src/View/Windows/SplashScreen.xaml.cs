@@ -33,7 +33,7 @@ namespace BankingBrowser.View.Windows
 			// is cleared.
 			System.Threading.Thread th = new System.Threading.Thread(() =>
 			{
-				App.Current.Dispatcher.Invoke((System.Action)(() =>
+				App.Current.Dispatcher.Invoke(() =>
 				{
 					System.Threading.Thread.Sleep(200);
 					try
@@ -45,7 +45,7 @@ namespace BankingBrowser.View.Windows
 					catch (Exception)
 					{
 					}
-				}));
+				});
 			});
 			th.Start();
 		}

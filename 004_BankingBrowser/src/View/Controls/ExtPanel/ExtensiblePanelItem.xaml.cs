@@ -18,7 +18,7 @@ namespace BankingBrowser.View.Controls.ExtPanel {
 		}//COnstructor
 
 		public string Title {
-			get { return (string)this._TitleText.Text; }
+			get { return this._TitleText.Text; }
 			set { this._TitleText.Text = value; }
 		}//Property Title
 		public UIElementCollection Items {
