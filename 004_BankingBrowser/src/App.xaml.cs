@@ -76,8 +76,7 @@ namespace BankingBrowser {
 		}
 
 		protected override Window CreateMainWindow() {
-			var mainWindow = new MainWindow();
-			return mainWindow;
+			return new MainWindow();
 		}
 
 		/// <summary>
@@ -89,8 +88,7 @@ namespace BankingBrowser {
 			AppSettings m = new AppSettings(jsonSettingsPath);
 			try {
 				if (System.IO.File.Exists(jsonSettingsPath)) {
-					var settings = AppSettings.Load(jsonSettingsPath);
-					m = settings ?? m;
+					m = AppSettings.Load(jsonSettingsPath) ?? m;
 				}
 
 			}

@@ -21,8 +21,7 @@ namespace BankingBrowser.View.Windows
 		private void Window_Loaded(object sender, RoutedEventArgs e)
 		{
 			
-			BitmapImage logo = null;
-			logo = new BitmapImage(new Uri("pack://application:,,,/Resources/Images/back2020.jpg"));
+			BitmapImage logo = new BitmapImage(new Uri("pack://application:,,,/Resources/Images/back2020.jpg"));
 			
 			slpashtext.Text = L.G("BankingBrowser.loadingtext", true);
 			chiplogo.Visibility = Visibility.Collapsed;

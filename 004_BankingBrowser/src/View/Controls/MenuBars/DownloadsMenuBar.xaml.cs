@@ -56,8 +56,7 @@ namespace BankingBrowser.View.Controls.MenuBars {
                 for(int i=0;i< this.DownloadsList.Items.Count; i++) {
                     SecureDownloadControl sc = (SecureDownloadControl)this.DownloadsList.Items.GetItemAt(i);
                     if(sc.secureDownload.id.Equals(sd.id)) {
-                        SecureDownloadControl nsc = new SecureDownloadControl(sd);
-                        this.DownloadsList.Items[i] = nsc;
+                        this.DownloadsList.Items[i] = new SecureDownloadControl(sd);
                         break;
                     }
                 }
