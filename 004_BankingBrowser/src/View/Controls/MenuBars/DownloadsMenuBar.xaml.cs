@@ -16,9 +16,9 @@ namespace BankingBrowser.View.Controls.MenuBars {
         public DownloadsMenuBar() {
             InitializeComponent();
             // Static events keep this instance alive until Dispose unsubscribes it.
-            InterCommunication.DownloadAlarm += BrowserDownloadHandler_Alarm0;
-            InterCommunication.DownloadAdded += BrowserDownloadHandler_DownloadAdded0;
-            InterCommunication.DownloadDeleted += BrowserDownloadHandler_DownloadDeleted0;
+            InterCommunication.DownloadAlarm += BrowserDownloadHandler_Alarm;
+            InterCommunication.DownloadAdded += BrowserDownloadHandler_DownloadAdded;
+            InterCommunication.DownloadDeleted += BrowserDownloadHandler_DownloadDeleted;
         }
 
         /// <summary>
@@ -26,13 +26,13 @@ namespace BankingBrowser.View.Controls.MenuBars {
         /// </summary>
         public void Dispose() {
             try {
-                InterCommunication.DownloadAlarm -= BrowserDownloadHandler_Alarm0;
+                InterCommunication.DownloadAlarm -= BrowserDownloadHandler_Alarm;
             } catch(Exception) { }
             try {
-                InterCommunication.DownloadAdded -= BrowserDownloadHandler_DownloadAdded0;
+                InterCommunication.DownloadAdded -= BrowserDownloadHandler_DownloadAdded;
             } catch(Exception) { }
             try {
-                InterCommunication.DownloadDeleted -= BrowserDownloadHandler_DownloadDeleted0;
+                InterCommunication.DownloadDeleted -= BrowserDownloadHandler_DownloadDeleted;
             } catch(Exception) { }
             try {
                 this.DownloadsList.Items.Clear();
@@ -43,11 +43,11 @@ namespace BankingBrowser.View.Controls.MenuBars {
         /// The type codes are 0 for a deletion (full reload), 1 for an alarm (refresh in place) and
         /// 2 for an addition (full reload).
         /// </summary>
-        private void BrowserDownloadHandler_DownloadDeleted0(object sender, object e) {
+        private void BrowserDownloadHandler_DownloadDeleted(object sender, object e) {
             this.refreshDownloadList(null, 0);
         }
 
-        private void BrowserDownloadHandler_Alarm0(object sender, object e) {
+        private void BrowserDownloadHandler_Alarm(object sender, object e) {
             // Replaces the matching control in place with one built from the new download state.
             // If the id is not among the shown items, nothing is replaced.
             SecureDownload sd = (SecureDownload)e;
@@ -64,7 +64,7 @@ namespace BankingBrowser.View.Controls.MenuBars {
             this.refreshDownloadList(sd,1);
         }
 
-        private void BrowserDownloadHandler_DownloadAdded0(object sender, object e) {
+        private void BrowserDownloadHandler_DownloadAdded(object sender, object e) {
             SecureDownload sd = (SecureDownload)e;
             this.refreshDownloadList(sd,2);
         }
