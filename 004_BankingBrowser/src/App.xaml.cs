@@ -22,7 +22,6 @@ using CefSharp.OffScreen;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using TipConfiguration = AbDefault.Model.TipScreen.TipScreenParameter;
 using XDMessaging;
 using Application = System.Windows.Application;
 using ExitEventArgs = System.Windows.ExitEventArgs;
@@ -338,8 +337,8 @@ namespace BankingBrowser {
 				throw e;
 			}
 		}
-		protected override TipConfiguration GetTipScreenParameter() {
-			return new TipConfiguration();
+		protected override TipScreenParameter GetTipScreenParameter() {
+			return new TipScreenParameter();
 		}
 	}
 }
