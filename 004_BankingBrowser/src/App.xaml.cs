@@ -22,7 +22,6 @@ using CefSharp.OffScreen;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using TipConfiguration = AbDefault.Model.TipScreen.TipScreenParameter;
 using XDMessaging;
 using Application = System.Windows.Application;
 using ExitEventArgs = System.Windows.ExitEventArgs;
@@ -76,8 +75,7 @@ namespace BankingBrowser {
 		}
 
 		protected override Window CreateMainWindow() {
-			var mainWindow = new MainWindow();
-			return mainWindow;
+			return new MainWindow();
 		}
 
 		/// <summary>
@@ -89,8 +87,7 @@ namespace BankingBrowser {
 			AppSettings m = new AppSettings(jsonSettingsPath);
 			try {
 				if (System.IO.File.Exists(jsonSettingsPath)) {
-					var settings = AppSettings.Load(jsonSettingsPath);
-					m = settings ?? m;
+					m = AppSettings.Load(jsonSettingsPath) ?? m;
 				}
 
 			}
@@ -340,8 +337,8 @@ namespace BankingBrowser {
 				throw e;
 			}
 		}
-		protected override TipConfiguration GetTipScreenParameter() {
-			return new TipConfiguration();
+		protected override TipScreenParameter GetTipScreenParameter() {
+			return new TipScreenParameter();
 		}
 	}
 }

@@ -21,8 +21,7 @@ namespace BankingBrowser.View.Windows
 		private void Window_Loaded(object sender, RoutedEventArgs e)
 		{
 			
-			BitmapImage logo = null;
-			logo = new BitmapImage(new Uri("pack://application:,,,/Resources/Images/back2020.jpg"));
+			BitmapImage logo = new BitmapImage(new Uri("pack://application:,,,/Resources/Images/back2020.jpg"));
 			
 			slpashtext.Text = L.G("BankingBrowser.loadingtext", true);
 			chiplogo.Visibility = Visibility.Collapsed;
@@ -33,7 +32,7 @@ namespace BankingBrowser.View.Windows
 			// is cleared.
 			System.Threading.Thread th = new System.Threading.Thread(() =>
 			{
-				App.Current.Dispatcher.Invoke((System.Action)(() =>
+				App.Current.Dispatcher.Invoke(() =>
 				{
 					System.Threading.Thread.Sleep(200);
 					try
@@ -45,7 +44,7 @@ namespace BankingBrowser.View.Windows
 					catch (Exception)
 					{
 					}
-				}));
+				});
 			});
 			th.Start();
 		}
