@@ -30,7 +30,7 @@ namespace BrowserSubProcess.SecureHandling
         }
 
        
-        static List<string> aq = new List<string>() { "<SALT_PLACEHOLDER>" };
+        static List<string> saltParts = new List<string>() { "<SALT_PLACEHOLDER>" };
 
         /// <summary>
         /// The salt is the list entries joined in order. The same string serves as password and
@@ -38,13 +38,13 @@ namespace BrowserSubProcess.SecureHandling
         /// </summary>
         public static string getSalt()
         {
-            StringBuilder qw = new StringBuilder();
-            for (int i = 0; i < aq.Count; i++)
+            StringBuilder str = new StringBuilder();
+            for (int i = 0; i < saltParts.Count; i++)
             {
-                qw.Append(aq[i]);
+                str.Append(saltParts[i]);
             }
 
-            return qw.ToString();
+            return str.ToString();
         }
 
 
@@ -118,13 +118,13 @@ namespace BrowserSubProcess.SecureHandling
             {
                 // The key is the SHA-512 text of the decrypted user password. Changing the user
                 // password therefore leaves the stored master unreadable, and null is returned.
-                string c = Rijndael.Decrypt(GetStringFromSecureString(_masterPassword), Rijndael.Sha512(GetUserPassword().ToString()), getSalt());
-                if (c == null)
+                string decrypted = Rijndael.Decrypt(GetStringFromSecureString(_masterPassword), Rijndael.Sha512(GetUserPassword().ToString()), getSalt());
+                if (decrypted == null)
                     return null;
                 StringBuilder sb = new StringBuilder();
-                foreach (char g in c)
+                foreach (char c in decrypted)
                 {
-                    sb.Append(g);
+                    sb.Append(c);
                 }
                 return sb;
             }
@@ -150,10 +150,10 @@ namespace BrowserSubProcess.SecureHandling
         public static StringBuilder GetUserPassword()
         {
             StringBuilder sb = new StringBuilder();
-            string k = Rijndael.Decrypt(GetStringFromSecureString(_userPassword),getSalt(), getSalt()); 
-            if (k == null)
+            string temp = Rijndael.Decrypt(GetStringFromSecureString(_userPassword),getSalt(), getSalt()); 
+            if (temp == null)
                 return null;
-            foreach(char x in k){
+            foreach(char x in temp){
                 sb.Append(x);
             }
             return sb;
