@@ -11,8 +11,8 @@ namespace BrowserSubProcess
     class LanguageHelper
     {
         /// <summary>
-        /// Picks which language g reads. Only "de", "en" and "cs" have entries, so any other value
-        /// makes g return empty strings.
+        /// Picks which language getText reads. Only "de", "en" and "cs" have entries, so any other value
+        /// makes getText return empty strings.
         /// </summary>
         public static string language = "de";
         /// <summary>
@@ -21,7 +21,7 @@ namespace BrowserSubProcess
         public static Dictionary<string, string> langs = new Dictionary<string, string>();
         
         /// <summary>
-        /// Must run before g, or every lookup returns an empty string.
+        /// Must run before getText, or every lookup returns an empty string.
         /// </summary>
         public static void Init()
         {
@@ -169,7 +169,7 @@ namespace BrowserSubProcess
             langs.Add("cs.511Description", "Klient musí být ovìøen pro získání pøístupu k síti.");
 
             // Each text name needs one entry per language; a language without the key gets an
-            // empty string from g, not a fallback to another language.
+            // empty string from getText, not a fallback to another language.
             langs.Add("de.CertificateTitle", "Seite konnte nicht geladen werden:");
             langs.Add("en.briCertificateTitle", "Failed to load page:");
             langs.Add("cs.briCertificateTitle", "Stránku se nezdaøilo naèíst:");
@@ -213,7 +213,7 @@ namespace BrowserSubProcess
             langs.Add("cs.noconnectionDescription", "Nebylo možné vytvoøit internetové pøipojení, zkontrolujte, zda je zaøízení, které používáte, pøipojeno k internetu.");
 
             // The "banking." part belongs to the text name, so callers pass
-            // "banking.addtowhitelisttitle" to g.
+            // "banking.addtowhitelisttitle" to getText.
             langs.Add("en.banking.addtowhitelisttitle", "Attention!");
             langs.Add("de.banking.addtowhitelisttitle", "Achtung!");
             langs.Add("cs.banking.addtowhitelisttitle", "Upozornění!");
@@ -263,7 +263,7 @@ namespace BrowserSubProcess
         /// and name "error" give "cs.error". A missing key, or a missing dictionary, yields an
         /// empty string, never an exception.
         /// </summary>
-        public static string g(String variable)
+        public static string getText(String variable)
         {
             if (langs != null && langs.ContainsKey(language + "." + variable))
                 return langs[language + "." + variable];

@@ -222,7 +222,7 @@ namespace Tests.BrowserSubProcess
             Assert.True(Load(p.Site + "broken", Type.loadingstate, x => !(bool)x.keyValues["loadingState"]));
             Thread.Sleep(200);
             string page = Encoding.UTF8.GetString(Convert.FromBase64String(tab.getBrowser().Address.Substring("data:text/html;base64,".Length)));
-            Assert.Contains(LanguageHelper.g("500Title"), page);
+            Assert.Contains(LanguageHelper.getText("500Title"), page);
 
             Assert.True(Load("http://example.invalid/", Type.loadingstate, x => !(bool)x.keyValues["loadingState"]));
             Thread.Sleep(200);

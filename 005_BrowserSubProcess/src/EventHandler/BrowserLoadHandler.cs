@@ -43,7 +43,7 @@ namespace BrowserSubProcess.EventHandler
             }
             // Only main-frame failures replace the page; subframe errors are ignored.
             if (e.Frame.IsMain)
-                Global.createErrorPage(browserControl, BrowserWrapperHandling.getLastUrl(browserControl), LanguageHelper.g("noconnectionTitle"), LanguageHelper.g("noconnectionDescription"));
+                Global.createErrorPage(browserControl, BrowserWrapperHandling.getLastUrl(browserControl), LanguageHelper.getText("noconnectionTitle"), LanguageHelper.getText("noconnectionDescription"));
 
 
         }

@@ -40,23 +40,23 @@ namespace BrowserSubProcess.EventHandler
                 // Link entries appear only when the click hit a link.
                 if (parameters.LinkUrl != "")
                 {
-                    model.AddItem((CefMenuCommand)OpenLinkInNewTab, LanguageHelper.g("newtab"));
-                    model.AddItem((CefMenuCommand)CopyLinkAddress, LanguageHelper.g("copylink"));
+                    model.AddItem((CefMenuCommand)OpenLinkInNewTab, LanguageHelper.getText("newtab"));
+                    model.AddItem((CefMenuCommand)CopyLinkAddress, LanguageHelper.getText("copylink"));
                     model.AddSeparator();
                 }
 
                 // Save image needs both image content and a source URL to download.
                 if (parameters.HasImageContents && parameters.SourceUrl!="")
                 {
-                    model.AddItem((CefMenuCommand)SaveImageAs, LanguageHelper.g("saveimage"));
+                    model.AddItem((CefMenuCommand)SaveImageAs, LanguageHelper.getText("saveimage"));
                 }
 
 
 
-                model.AddItem((CefMenuCommand)Copy, LanguageHelper.g("copy"));
-                model.AddItem((CefMenuCommand)Paste, LanguageHelper.g("paste"));
+                model.AddItem((CefMenuCommand)Copy, LanguageHelper.getText("copy"));
+                model.AddItem((CefMenuCommand)Paste, LanguageHelper.getText("paste"));
 
-                model.AddItem((CefMenuCommand)Print, LanguageHelper.g("print"));
+                model.AddItem((CefMenuCommand)Print, LanguageHelper.getText("print"));
             }
         }
 

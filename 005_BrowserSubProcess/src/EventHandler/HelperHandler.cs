@@ -261,7 +261,7 @@ namespace BrowserSubProcess.EventHandler
                             Program.mainForm.Invoke((Action)(() =>
                             {
                                
-                                Global.createErrorPage(chromiumWebBrowser, request.Url, LanguageHelper.g("404Title"), LanguageHelper.g("404Description"));
+                                Global.createErrorPage(chromiumWebBrowser, request.Url, LanguageHelper.getText("404Title"), LanguageHelper.getText("404Description"));
                              }));
                             return true;
                         }
@@ -274,7 +274,7 @@ namespace BrowserSubProcess.EventHandler
                     Program.mainForm.Invoke((Action)(() =>
                     {
                       
-                        Global.createErrorPage(chromiumWebBrowser , request.Url, LanguageHelper.g("500Title"), LanguageHelper.g("500Description"));
+                        Global.createErrorPage(chromiumWebBrowser , request.Url, LanguageHelper.getText("500Title"), LanguageHelper.getText("500Description"));
                     }));
                     return true;
                 }
@@ -289,7 +289,7 @@ namespace BrowserSubProcess.EventHandler
                     }
                     Program.mainForm.Invoke((Action)(() =>
                     {
-                        Global.createErrorPage(chromiumWebBrowser, request.Url, LanguageHelper.g("523Title"), LanguageHelper.g("523Description"));
+                        Global.createErrorPage(chromiumWebBrowser, request.Url, LanguageHelper.getText("523Title"), LanguageHelper.getText("523Description"));
                     }));
                    
                     return true;
@@ -299,7 +299,7 @@ namespace BrowserSubProcess.EventHandler
                 {
                     Program.mainForm.Invoke((Action)(() =>
                     {
-                        Global.createErrorPage(chromiumWebBrowser, request.Url, LanguageHelper.g("quotaExceededTitle"), LanguageHelper.g("quotaExceededDescription"));
+                        Global.createErrorPage(chromiumWebBrowser, request.Url, LanguageHelper.getText("quotaExceededTitle"), LanguageHelper.getText("quotaExceededDescription"));
                     }));
                     return true;
                 }
@@ -309,7 +309,7 @@ namespace BrowserSubProcess.EventHandler
                 {
                     Program.mainForm.Invoke((Action)(() =>
                     {
-                        Global.createErrorPage(chromiumWebBrowser, request.Url, LanguageHelper.g(response.StatusCode + "Title"), LanguageHelper.g(response.StatusCode + "Description"));
+                        Global.createErrorPage(chromiumWebBrowser, request.Url, LanguageHelper.getText(response.StatusCode + "Title"), LanguageHelper.getText(response.StatusCode + "Description"));
                     }));
                     return true;
                 }

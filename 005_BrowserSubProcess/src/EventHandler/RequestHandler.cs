@@ -44,7 +44,7 @@ namespace BrowserSubProcess.EventHandler
                 Program.mainForm.Invoke(new Action(() =>
                 {
 
-                    Global.createErrorPage(chromiumWebBrowser, "about:blank", LanguageHelper.g("cantuseproxyTitle"), LanguageHelper.g("cantuseproxy"));
+                    Global.createErrorPage(chromiumWebBrowser, "about:blank", LanguageHelper.getText("cantuseproxyTitle"), LanguageHelper.getText("cantuseproxy"));
                     callback.Cancel();
                     callback.Dispose();
                     return;
@@ -156,7 +156,7 @@ namespace BrowserSubProcess.EventHandler
                             }
                             Program.mainForm.Invoke(new Action(() =>
                             {
-                                Global.createYesNoErrorPage(chromiumWebBrowser, request.Url, isphishing ? LanguageHelper.g("banking.addtowhitelisttitlemalware") : LanguageHelper.g("banking.addtowhitelisttitle"), isphishing ? LanguageHelper.g("banking.ismalware").Replace("#", GeneralHelper.GetDomain(request.Url)) : LanguageHelper.g("banking.addtowhitelisttext").Replace("#", GeneralHelper.GetDomain(request.Url)), LanguageHelper.g("banking.siteissafe"), LanguageHelper.g("banking.closetab"), Global.yesnoErrorPageType.asktoadd, isphishing);
+                                Global.createYesNoErrorPage(chromiumWebBrowser, request.Url, isphishing ? LanguageHelper.getText("banking.addtowhitelisttitlemalware") : LanguageHelper.getText("banking.addtowhitelisttitle"), isphishing ? LanguageHelper.getText("banking.ismalware").Replace("#", GeneralHelper.GetDomain(request.Url)) : LanguageHelper.getText("banking.addtowhitelisttext").Replace("#", GeneralHelper.GetDomain(request.Url)), LanguageHelper.getText("banking.siteissafe"), LanguageHelper.getText("banking.closetab"), Global.yesnoErrorPageType.asktoadd, isphishing);
                             }));
                         }
 
@@ -224,7 +224,7 @@ namespace BrowserSubProcess.EventHandler
                     browser.MainFrame.LoadUrl("about:blank");
                     Program.mainForm.Invoke(new Action(() =>
                     {
-                        Global.createErrorPage(chromiumWebBrowser, "about:blank", LanguageHelper.g("CertificateTitle"), LanguageHelper.g("CertificateDescription"));
+                        Global.createErrorPage(chromiumWebBrowser, "about:blank", LanguageHelper.getText("CertificateTitle"), LanguageHelper.getText("CertificateDescription"));
                     }));
                     return true;
                 }
