@@ -148,14 +148,14 @@ namespace BrowserSubProcess.EventHandler
             {
                 url = request.Url;
             }
-            string s2 = Global.defaultSearchEngineUrl.Replace(Global.defaultSearchEngineReplacer, Uri.EscapeDataString(url));
+            string searchUrl = Global.defaultSearchEngineUrl.Replace(Global.defaultSearchEngineReplacer, Uri.EscapeDataString(url));
             browserControl.Stop();
             // Loads 500 ms later on another thread, after Stop and after this callback has
             // returned.
             Thread t = new Thread(() =>
             {
                 Thread.Sleep(500);
-                browserControl.Load(s2);
+                browserControl.Load(searchUrl);
             });
             t.Start();
         }
@@ -316,12 +316,12 @@ namespace BrowserSubProcess.EventHandler
 
                 if (response.StatusCode == 200)
                 {
-                    NameValueCollection x = response.Headers;
-                    foreach (string z in x)
+                    NameValueCollection headers = response.Headers;
+                    foreach (string name in headers)
                     {
-                        string c = x[z];
+                        string value = headers[name];
                         // Header name and value must match exactly, including case.
-                        if (z.Equals("priweb-options") && c.Equals("200"))
+                        if (name.Equals("priweb-options") && value.Equals("200"))
                         {
                             InterCommunication.getInstance().SendTypeMessage(InterCommunication.ChannelWPF, EventHandlingObject.EventType.activate_serveroptions);
                         }
