@@ -148,14 +148,14 @@ namespace BrowserSubProcess.EventHandler
             {
                 url = request.Url;
             }
-            string s2 = Global.defaultSearchEngineUrl.Replace(Global.defaultSearchEngineReplacer, Uri.EscapeDataString(url));
+            string searchUrl = Global.defaultSearchEngineUrl.Replace(Global.defaultSearchEngineReplacer, Uri.EscapeDataString(url));
             browserControl.Stop();
             // Loads 500 ms later on another thread, after Stop and after this callback has
             // returned.
             Thread t = new Thread(() =>
             {
                 Thread.Sleep(500);
-                browserControl.Load(s2);
+                browserControl.Load(searchUrl);
             });
             t.Start();
         }
@@ -261,7 +261,7 @@ namespace BrowserSubProcess.EventHandler
                             Program.mainForm.Invoke((Action)(() =>
                             {
                                
-                                Global.createErrorPage(chromiumWebBrowser, request.Url, LanguageHelper.g("404Title"), LanguageHelper.g("404Description"));
+                                Global.createErrorPage(chromiumWebBrowser, request.Url, LanguageHelper.getText("404Title"), LanguageHelper.getText("404Description"));
                              }));
                             return true;
                         }
@@ -274,7 +274,7 @@ namespace BrowserSubProcess.EventHandler
                     Program.mainForm.Invoke((Action)(() =>
                     {
                       
-                        Global.createErrorPage(chromiumWebBrowser , request.Url, LanguageHelper.g("500Title"), LanguageHelper.g("500Description"));
+                        Global.createErrorPage(chromiumWebBrowser , request.Url, LanguageHelper.getText("500Title"), LanguageHelper.getText("500Description"));
                     }));
                     return true;
                 }
@@ -289,7 +289,7 @@ namespace BrowserSubProcess.EventHandler
                     }
                     Program.mainForm.Invoke((Action)(() =>
                     {
-                        Global.createErrorPage(chromiumWebBrowser, request.Url, LanguageHelper.g("523Title"), LanguageHelper.g("523Description"));
+                        Global.createErrorPage(chromiumWebBrowser, request.Url, LanguageHelper.getText("523Title"), LanguageHelper.getText("523Description"));
                     }));
                    
                     return true;
@@ -299,7 +299,7 @@ namespace BrowserSubProcess.EventHandler
                 {
                     Program.mainForm.Invoke((Action)(() =>
                     {
-                        Global.createErrorPage(chromiumWebBrowser, request.Url, LanguageHelper.g("quotaExceededTitle"), LanguageHelper.g("quotaExceededDescription"));
+                        Global.createErrorPage(chromiumWebBrowser, request.Url, LanguageHelper.getText("quotaExceededTitle"), LanguageHelper.getText("quotaExceededDescription"));
                     }));
                     return true;
                 }
@@ -309,19 +309,19 @@ namespace BrowserSubProcess.EventHandler
                 {
                     Program.mainForm.Invoke((Action)(() =>
                     {
-                        Global.createErrorPage(chromiumWebBrowser, request.Url, LanguageHelper.g(response.StatusCode + "Title"), LanguageHelper.g(response.StatusCode + "Description"));
+                        Global.createErrorPage(chromiumWebBrowser, request.Url, LanguageHelper.getText(response.StatusCode + "Title"), LanguageHelper.getText(response.StatusCode + "Description"));
                     }));
                     return true;
                 }
 
                 if (response.StatusCode == 200)
                 {
-                    NameValueCollection x = response.Headers;
-                    foreach (string z in x)
+                    NameValueCollection headers = response.Headers;
+                    foreach (string name in headers)
                     {
-                        string c = x[z];
+                        string value = headers[name];
                         // Header name and value must match exactly, including case.
-                        if (z.Equals("priweb-options") && c.Equals("200"))
+                        if (name.Equals("priweb-options") && value.Equals("200"))
                         {
                             InterCommunication.getInstance().SendTypeMessage(InterCommunication.ChannelWPF, EventHandlingObject.EventType.activate_serveroptions);
                         }
