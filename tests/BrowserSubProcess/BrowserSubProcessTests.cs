@@ -204,7 +204,8 @@ namespace Tests.BrowserSubProcess
             Assert.True(Load(blocked, Type.loadingstate, x => !(bool)x.keyValues["loadingState"]));
             key = Global.whitelistErrorHashes.Last(x => x.Value == blocked).Key;
             Assert.True(Load(key + "_/", Type.closetab, x => (string)x.keyValues["tabId"] == "bank2"));
-            Assert.False(BrowserWrapperHandling.browserContains("bank2"));
+            // closetab is sent just before the tab is removed.
+            Assert.True(SpinWait.SpinUntil(() => !BrowserWrapperHandling.browserContains("bank2"), 5000));
 
             // A check that throws (here on an entry without a domain) keeps the site blocked.
             NewTab("bank3", p.Site + "start", true);
